@@ -1,0 +1,40 @@
+using Prinonor.Common;
+using Prinonor.Common.Sqlite;
+using Prinonor.Common.Sqlite.Database;
+using SQLite;
+
+namespace Prinonor.EntityModel.SQLite {
+    public abstract class SqliteConnectionHolder {
+        private readonly IDatabaseProvider _databaseProvider;
+        private readonly string _connectionLabel;
+        private readonly SQLiteAsyncConnectionExt _connection;
+
+        protected SQLiteAsyncConnectionExt Connection
+        {
+            get
+            {
+                if (_databaseProvider != null)
+                {
+                    return _databaseProvider.GetConnectionByLabel(_connectionLabel);
+                }
+                return _connection;
+            }
+        }
+
+        protected SQLiteConnectionWithLock LockingConnection {
+            get { return Connection.SynchronousConnection; }
+        }
+        
+        internal SqliteConnectionHolder(IDatabaseProvider databaseProvider, string connectionLabel = "MAIN") {
+            SimpleContracts.RequiresNotNull(databaseProvider, "databaseProvider");
+            SimpleContracts.RequiresNotNull(connectionLabel, "connectionLabel");
+            _databaseProvider = databaseProvider;
+            _connectionLabel = connectionLabel;
+        }
+
+        internal SqliteConnectionHolder(SQLiteAsyncConnectionExt connection) {
+            SimpleContracts.RequiresNotNull(connection, "connection");
+            _connection = connection;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Prinonor.MvvmCross.Plugins.Localisation.DateTimePrettifier
+{
+    public enum DateTimePrettifierState
+    {
+        Translate,
+        Default
+    }
+}

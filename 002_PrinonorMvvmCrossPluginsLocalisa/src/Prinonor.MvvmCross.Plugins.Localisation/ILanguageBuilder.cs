@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace Prinonor.MvvmCross.Plugins.Localisation
+{
+    public interface ILanguageBuilder
+    {
+        IList<string> LanguageFolder { get; }
+        string DefaultLanguage { get; }
+        string GetLanguageTag();
+    }
+}

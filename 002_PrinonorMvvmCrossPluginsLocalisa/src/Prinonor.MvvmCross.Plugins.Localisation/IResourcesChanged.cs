@@ -1,0 +1,9 @@
+namespace Prinonor.MvvmCross.Plugins.Localisation
+{
+    public interface IResourcesChanged
+    {
+        event ResourcesChangedEventHandler ResourcesChanged;
+    }
+
+    public delegate void ResourcesChangedEventHandler(object sender);
+}

@@ -1,0 +1,8 @@
+namespace Prinonor.EntityModel.Transactional
+{
+    public enum TransactionDisposeBehaviour
+    {
+        Commit,
+        Rollback
+    }
+}

@@ -1,0 +1,8 @@
+namespace TalroVia.Core.Shared.Contracts
+{
+    public interface INavigationAware
+    {
+        void OnNavigatedTo(object parameter);
+        void OnNavigatedFrom();
+    }
+}

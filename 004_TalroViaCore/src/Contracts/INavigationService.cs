@@ -1,0 +1,10 @@
+namespace TalroVia.Core.Shared.Contracts
+{
+    public interface INavigationService 
+    {
+        bool NavigateTo(string pageKey, object parameter, bool clearNavigation = false);
+        bool GoBack();
+        void SetFrameContent(object content);
+        void NavigateToMainPage();
+    }
+}

@@ -1,0 +1,10 @@
+namespace TalroVia.Core.Pages.Popups
+{
+    public enum HorizontalAlignment
+    {
+        Left,
+        Center,
+        Right,
+        Stretch
+    }
+}

@@ -1,0 +1,7 @@
+namespace TalroVia.Core.Pages.Popups.PopupContent
+{
+    public interface IPopupContent
+    {
+        HorizontalAlignment GetHorizontalAlignemtInPopup();
+    }
+}

@@ -1,0 +1,25 @@
+using ReactiveUI.Fody.Helpers;
+using ReactiveUI;
+
+namespace TalroVia.Core.Pages.Popups.PopupContent
+{
+    public class ImageContent : ReactiveObject, IPopupContent
+    {
+        [Reactive] public string Source { get; set; }
+
+        [Reactive] public double? MaxHeight { get; set; }
+
+        [Reactive] public double? MaxWidth { get; set; }
+
+        public HorizontalAlignment GetHorizontalAlignemtInPopup()
+        {
+            return HorizontalAlignment.Stretch;
+        }
+
+        public ImageContent()
+        {
+            Source = string.Empty;
+        }
+
+    }
+}

@@ -1,0 +1,9 @@
+namespace TalroVia.Core.Pages.Popups
+{
+    public enum PopupTileType
+    {
+        Default,
+        Comparison,
+        Benefit
+    }
+}

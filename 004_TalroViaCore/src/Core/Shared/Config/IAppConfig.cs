@@ -1,0 +1,7 @@
+namespace TalroVia.Core.Shared.Config
+{
+    public interface IAppConfig
+    {
+        string BaseUrl { get; }
+    }
+}

@@ -1,0 +1,2 @@
+namespace TalroVia.Core.Pages.AppStore;
+public record Language(string LanguageCode, string LanguageDisplayName, Guid LanguageId);

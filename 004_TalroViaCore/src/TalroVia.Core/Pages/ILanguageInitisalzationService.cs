@@ -1,0 +1,7 @@
+namespace TalroVia.Core.Pages
+{
+    public interface ILanguageInitialisationService
+    {
+        Task InitLocalisation();
+    }
+}

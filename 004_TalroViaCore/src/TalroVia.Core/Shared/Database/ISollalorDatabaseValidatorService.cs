@@ -1,0 +1,9 @@
+using TalroVia.Core.Shared.Database.Dao;
+using Prinonor.EntityModel.Sqlite;
+
+namespace TalroVia.Core.Shared.Database;
+
+public interface ISollalorDatabaseValidatorService
+{
+    bool DoesDatabaseExist();
+}

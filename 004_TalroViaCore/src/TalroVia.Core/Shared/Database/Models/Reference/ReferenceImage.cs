@@ -1,0 +1,17 @@
+using System.ComponentModel.DataAnnotations.Schema;
+using TalroVia.Core.Shared.Sync.Models;
+
+namespace TalroVia.Core.Shared.Database.Models.Reference;
+
+public class ReferenceImage
+{
+    public ReferenceImage(ReferenceImageEntity x)
+    {
+        if (x != null)
+        {
+            BlobId = x.BlobId;
+        }
+    }
+
+    public Guid BlobId { get; set; }
+}

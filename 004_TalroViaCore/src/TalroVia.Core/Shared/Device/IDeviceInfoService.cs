@@ -1,0 +1,6 @@
+namespace TalroVia.Core.Shared.Device;
+
+public interface IDeviceInfoService
+{
+    bool IsNetworkAvailable();
+}

@@ -1,0 +1,15 @@
+using System;
+using Prinonor.EntityModel.Synchronization.Models.Database;
+using Newtonsoft.Json;
+using SQLite;
+
+namespace TalroVia.Core.Shared.Sync.Models;
+
+public class ProductEntity : SyncEntity
+{
+    [JsonProperty("name")]
+    public string Name { get; set; }
+
+    [JsonProperty("tile_id")]
+    public Guid TileId { get; set; }
+}

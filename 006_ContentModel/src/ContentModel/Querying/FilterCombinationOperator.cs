@@ -1,0 +1,8 @@
+namespace Prinonor.ContentModel.Querying
+{
+    public enum FilterCombinationOperator 
+    {
+        And,
+        Or 
+    }
+}

@@ -1,0 +1,5 @@
+namespace Prinonor.EntityModel.Synchronization.Implementations.TaskFunction {
+  public interface IEntitySynchronisationBuilder {
+    EntitySynchronizationParameter Build(SynchronizationParameter syncParameter, ISynchronizationContext context);
+  }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace Prinonor.EntityModel.Synchronization.Models.Login
+{
+    public interface ILoginIdentification
+    {
+        String UserName { get; }
+        String Password { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Prinonor.EntityModel.Synchronization
+{
+    public enum SynchronizationSemantics {
+        Unmodified,
+        Retrieval,
+        Insertion,
+        Update,
+        Deletion
+    }
+}

@@ -1,0 +1,221 @@
+using System;
+using System.Data.Common;
+using System.IO;
+using System.Threading.Tasks;
+using Prinonor.Common.Constraints;
+using Prinonor.Common.Debugging;
+using Prinonor.Common.Extensions;
+using Prinonor.Common.Notification.Limiter;
+using Prinonor.Common.Sqlite;
+using Prinonor.Common.Sqlite.Configurations;
+using Prinonor.Common.Sqlite.Database;
+using Prinonor.Common.Sqlite.Exceptions;
+using Prinonor.Common.Sqlite.Extensions;
+using Prinonor.Common.Sqlite.LazySetup;
+using Prinonor.Common.Sqlite.LazySetup.Commands;
+using Prinonor.Common.Sqlite.Schema;
+using Prinonor.Common.Sqlite.Services;
+using Prinonor.Common.Sqlite.Views;
+using Prinonor.ContentModel.Status;
+using Prinonor.ContentModel.Transactional;
+using Prinonor.EntityModel.Implementations;
+using Prinonor.EntityModel.SQLite;
+using Prinonor.EntityModel.Sqlite.Transactional;
+using Prinonor.EntityModel.Synchronization.EntityManagement;
+using Prinonor.EntityModel.Synchronization.Models.Database;
+using Prinonor.EntityModel.Synchronization.Models.Synchronization;
+using Prinonor.EntityModel.Synchronization.Models.Database.User;
+using Prinonor.EntityModel.Synchronization.Services.Entity;
+using Prinonor.EntityModel.Synchronization.Services.Settings;
+using JetBrains.Annotations;
+using Nito.AsyncEx;
+using Serilog;
+using SQLite;
+
+namespace Prinonor.EntityModel.Synchronization.Services.Database
+{
+    using static Prinonor.Common.SimpleContracts;
+
+    public class DatabaseService : IDatabaseService
+    {
+        private const SQLiteOpenFlags UserConnectionFlags = SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create | SQLiteOpenFlags.NoMutex;
+
+        private readonly IDatabasePathService _databaseConfigProvider;
+        private readonly IAppSchemaManager _appSchemaManager;
+        private readonly IAppEntityDefinition _appEntityDefinition;
+        private readonly ISynchronizableStatusConstraintsCollection _statusConstraints;
+
+        private readonly AsyncLock _mainConnectionLock = new AsyncLock();
+        private readonly AsyncLock _activeUserConnectionLock = new AsyncLock();
+
+        private DbConnection _mainConnection;
+        private DbConnection _userConnection;
+
+        private readonly AsyncLazy<IDatabaseConfiguration> _databasePathSetup;
+        private readonly AsyncLazy<IDatabaseConnectionService> _databaseSetup;
+
+        public DatabaseService(IDatabasePathService databaseProvider, ISynchronizableStatusConstraintsCollection statusConstraints, IAppEntityDefinition appEntityDefinition, IAppSchemaManager appSchemaManager)
+        {
+            _databaseConfigProvider = NotNull(databaseProvider);
+            _appSchemaManager = NotNull(appSchemaManager);
+            _appEntityDefinition = NotNull(appEntityDefinition);
+            _statusConstraints = NotNull(statusConstraints);
+
+            _databasePathSetup = new AsyncLazy<IDatabaseConfiguration>(() => CreateDatabaseConfiguration());
+            _databaseSetup = new AsyncLazy<IDatabaseConnectionService>(() => CreateDatabaseConnectionService());
+        }
+
+        private Task<IDatabaseConfiguration> CreateDatabaseConfiguration()
+        {
+            return _databaseConfigProvider.SetupDatabaseMainPath();
+        }
+
+        private async Task<IDatabaseConnectionService> CreateDatabaseConnectionService()
+        {
+            var config = await _databasePathSetup;
+
+            return new DatabaseConnectionService(config);
+        }
+
+        [NotNull]
+        public async Task<DbConnection> MainConnection()
+        {
+            using (await _mainConnectionLock.LockAsync().ConfigureAwait(false))
+            {
+                if (_mainConnection != null) return _mainConnection;
+
+                var databaseProvider = await _databaseSetup;
+                var connection = databaseProvider.MainConnection;
+                if (connection == null)
+                {
+                    connection = databaseProvider.SetupConnection();
+                    await connection.SetPragmas(DBPragmas.Pragmas).AnyContext();
+                    await databaseProvider.ApplySchema(_appSchemaManager.MainManager).AnyContext();
+                }
+
+                var entityManager = CreateMainEntityManager(connection);
+
+                _mainConnection = DbConnection.CreateMainConnection(connection, entityManager);
+            }
+
+            return _mainConnection;
+        }
+
+        [NotNull]
+        private static EntityManager CreateMainEntityManager([NotNull] SQLiteAsyncConnectionExt connection)
+        {
+            var entityManager = new EntityManager(new SqliteTransactionable(connection));
+            entityManager.AddRepository<ActiveUser>(new SqliteEntityRepository<ActiveUser>(connection));
+            return entityManager;
+        }
+
+        [NotNull]
+        private async Task<DbConnection> SetupUserConnection([NotNull] Guid userId)
+        {
+            var userIdString = userId.ToString();
+
+            var databaseConfigurationService = await _databasePathSetup;
+
+            var databaseName = databaseConfigurationService.DatabaseFilename(userIdString);
+            var connectionPath = Path.Combine(databaseConfigurationService.DatabaseBasePath, databaseName);
+            var connectionString = new SQLiteConnectionString(connectionPath, true, "", null);
+
+            var sqliteConnection = new SQLiteConnectionWithLock(connectionString);
+            var asyncUserConnection = new SQLiteAsyncConnectionExt(sqliteConnection);
+
+            await asyncUserConnection.SetPragmas(DBPragmas.Pragmas).AnyContext();
+
+            try
+            {
+                await _appSchemaManager.UserManager.Update(asyncUserConnection).AnyContext();
+            }
+            catch (Exception e)
+            {
+                Log.Error("Could Setup UserConnection", e);
+                throw;
+            }
+
+            var sqliteSyncConnection = new SQLiteConnectionWithLock(connectionString);
+            var asyncUserSyncConnection = new SQLiteAsyncConnectionExt(sqliteSyncConnection);
+
+            return DbConnection.CreateUserConnection(userId, _statusConstraints, asyncUserConnection, _appEntityDefinition.CreateEntityManager(asyncUserConnection), asyncUserSyncConnection, _appEntityDefinition.CreateEntityManager(asyncUserSyncConnection));
+        }
+
+        private static void CloseConnection(DbConnection connection)
+        {
+            try
+            {
+                ((SQLiteConnection)connection.Connection.SynchronousConnection).Close();
+            }
+            catch (Exception e)
+            {
+                Logger.Error("Could not close user connection! " + e);
+            }
+            try
+            {
+                ((SQLiteConnection)connection.SynchronizationConnection.SynchronousConnection).Close();
+            }
+            catch (Exception e)
+            {
+                Logger.Error("Could not close user sync connection! " + e);
+            }
+        }
+
+        [NotNull]
+        public async Task<DbConnection> UserConnection(Guid userId)
+        {
+            Requires(userId != Guid.Empty);
+            using (await _activeUserConnectionLock.LockAsync().ConfigureAwait(false))
+            {
+                if (_userConnection?.Id == userId)
+                    return _userConnection;
+
+                if (_userConnection != null)
+                {
+                    CloseConnection(_userConnection);
+
+                    _userConnection = null;
+                }
+
+                _userConnection = await SetupUserConnection(userId).AnyContext();
+
+                return _userConnection;
+            }
+        }
+
+        public async Task<DbConnection> GetCurrentUserConnection()
+        {
+            using (await _activeUserConnectionLock.LockAsync().ConfigureAwait(false))
+            {
+                return _userConnection;
+            }
+        }
+
+        public async Task CloseUserConnection(Guid userId)
+        {
+            using (await _activeUserConnectionLock.LockAsync().ConfigureAwait(false))
+            {
+                if (_userConnection?.Id == userId)
+                {
+                    CloseConnection(_userConnection);
+
+                    _userConnection = null;
+                }
+            }
+        }
+
+        public async Task RunInMainTransaction([NotNull] Func<DbConnection, Task> action)
+        {
+            var connection = await MainConnection().AnyContext();
+
+            await connection.Transactionable.RunInTransaction(() => action(connection)).AnyContext();
+        }
+
+        public async Task<T> RunInMainTransaction<T>([NotNull] Func<DbConnection, Task<T>> action)
+        {
+            var connection = await MainConnection().AnyContext();
+
+            return await connection.Transactionable.RunInTransaction(() => action(connection)).AnyContext();
+        }
+    }
+}

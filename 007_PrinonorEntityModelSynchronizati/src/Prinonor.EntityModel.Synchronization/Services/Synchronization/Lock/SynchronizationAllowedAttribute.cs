@@ -1,0 +1,10 @@
+using System;
+
+namespace Prinonor.EntityModel.Synchronization.Services.Synchronization.Lock
+{
+    [AttributeUsage(AttributeTargets.Class)]
+    public class SynchronizationAllowedAttribute : Attribute
+    {
+        
+    }
+}

@@ -1,0 +1,7 @@
+namespace Prinonor.EntityModel.Synchronization.Services.Configuration
+{
+    public interface IWriteableAppConfiguration
+    {
+        void SetBaseUrl(string baseUrl);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Prinonor.EntityModel.Synchronization.Services.ExceptionLog
+{
+    public interface ILoggingViewService
+    {
+        void ShowLogsInModalView();
+    }
+}

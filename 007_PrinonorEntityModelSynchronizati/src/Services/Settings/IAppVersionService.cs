@@ -1,0 +1,7 @@
+namespace Prinonor.EntityModel.Synchronization.Services.Settings
+{
+    public interface IAppVersionService
+    {
+        string GetAppVersion();
+    }
+}

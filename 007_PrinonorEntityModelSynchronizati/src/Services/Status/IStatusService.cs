@@ -1,0 +1,11 @@
+using System;
+
+namespace Prinonor.EntityModel.Synchronization.Services.Status
+{
+    public interface IStatusService
+    {
+        bool IsInternetAvailable { get; }
+
+        event EventHandler<NetworkEventArgs> NetworkChanged;
+    }
+}

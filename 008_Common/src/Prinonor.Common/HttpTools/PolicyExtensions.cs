@@ -1,0 +1,20 @@
+using System.Net.Http;
+using System.Threading.Tasks;
+using Prinonor.Common.HttpTools;
+using Polly;
+
+namespace Prinonor.Common.HttpTools
+{
+    public static class PolicyExtensions
+    {
+        public static Task<T> WithAsyncPolicy<T>(this Task<T> task, AsyncPolicy p)
+        {
+            return p.ExecuteAsync(() => task);
+        }
+
+        public static Task WithAsyncPolicy(this Task task, AsyncPolicy p)
+        {
+            return p.ExecuteAsync(() => task);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using Microsoft.UI.Xaml;
+
+namespace TalroVia.WinUI.Styles.Templates.Benefits;
+
+public partial class BenefitsDataTemplates : ResourceDictionary
+{
+    public BenefitsDataTemplates()
+    {
+        this.InitializeComponent();
+    }
+}

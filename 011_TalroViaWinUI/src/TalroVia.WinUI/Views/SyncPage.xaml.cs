@@ -1,0 +1,14 @@
+using TalroVia.Core.Pages;
+using TalroVia.Core.Pages.SyncCenter;
+using Microsoft.UI.Xaml;
+using Microsoft.UI.Xaml.Controls;
+
+namespace TalroVia.WinUI.Views;
+
+public sealed partial class SyncPage : Page
+{
+    public SyncPage()
+    {
+        this.InitializeComponent();
+    }
+}

@@ -1,0 +1,11 @@
+using Microsoft.UI.Xaml;
+
+namespace TalroVia.WinUI.Styles.Templates.ProductDetails;
+
+public partial class ProductDetailTemplate : ResourceDictionary
+{
+    public ProductDetailTemplate()
+    {
+        this.InitializeComponent();
+    }
+}
