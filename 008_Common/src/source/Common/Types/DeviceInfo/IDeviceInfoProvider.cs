@@ -2,6 +2,9 @@ using System;
 
 namespace Prinonor.Common.Types.DeviceInfo
 {
+  /// <summary>
+  /// A basic interface for hardware detection.  
+  /// </summary>
   public interface IDeviceInfoProvider : IDeviceIdProvider
   {
     // Version of the app that is running currently.
@@ -18,11 +21,11 @@ namespace Prinonor.Common.Types.DeviceInfo
 
     string FullIdentifier(string buildEnvironment);
 
-    bool IsDevice { get; }
+    bool IsDevice { get; } // are we a simulator or actual device?
 
-    string DeviceName { get; }
+    string DeviceName { get; } // let's us distinguish between iPad/iPod touch/iPhone
 
-    UserInterfaceIdiom UserInterfaceIdiom { get; }
+    UserInterfaceIdiom UserInterfaceIdiom { get; } // iOS: Phone or Pad. Android: undefined. Windows: Mobile, Phone, Desktop, Tablet, TV, Surface, Unknown
   }
 
   public enum UserInterfaceIdiom

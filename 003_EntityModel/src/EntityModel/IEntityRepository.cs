@@ -1,0 +1,20 @@
+namespace Prinonor.EntityModel
+{
+    /// <summary>
+    /// Fetches, inserts, updates and deletes the entities of one type in some persistence store.
+    /// </summary>
+    public interface IEntityRepository : IEntityFetching, IEntityInserting, IEntityUpdating, IEntityDeleting
+    {
+    }
+}
+
+namespace Prinonor.EntityModel.Generics
+{
+    /// <summary>
+    /// Fetches, inserts, updates and deletes the entities of type <typeparamref name="T"/> in some persistence store.
+    /// </summary>
+    public interface IEntityRepository<T> : IEntityFetching<T>, IEntityInserting<T>, IEntityUpdating<T>, IEntityDeleting<T>
+        where T : class
+    {
+    }
+}

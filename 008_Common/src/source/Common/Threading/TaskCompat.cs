@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace Prinonor.Common.Threading
+{
+    public static class TaskCompat
+    {
+        public static Task CompletedTask => Task.CompletedTask;
+    }
+}
