@@ -12,7 +12,7 @@ using TableMapping = SQLite.TableMapping;
 
 namespace Prinonor.EntityModel.SQLite
 {
-    public class SqliteAggregateEntityQuery<TInterface> : IEntityAggregateQuery<TInterface>
+    public class SqliteAggregateEntityQuery<TInterface> : IEntityAggregateQuery<TInterface>, IEntityAggregateQuery
         where TInterface : class
     {
         private const string SqlMin = "min";

@@ -13,6 +13,7 @@ using Prinonor.Common.Sqlite.Database;
 using Prinonor.EntityModel.Generics;
 using Prinonor.EntityModel.Sqlite.Exceptions;
 using Prinonor.EntityModel.Sqlite.Queries;
+using Prinonor.EntityModel.SQLite.Queries;
 using Nito.AsyncEx;
 using SQLite;
 using SQLiteException = SQLite.SQLiteException;
@@ -22,7 +23,7 @@ using TableMapping = SQLite.TableMapping;
 namespace Prinonor.EntityModel.SQLite
 {
     public class SqliteEntityRepository<TEntity> : SqliteConnectionHolder,
-        IEntityRepository<TEntity>
+        IEntityRepository<TEntity>, IEntityRepository
         where TEntity : class, new()
     {
         public const int NoLimit = int.MaxValue;

@@ -37,7 +37,7 @@ namespace Prinonor.Common
                 throw new ArgumentNullException(name, message);
         }
 
-        public static T NotNull<T>(this T reference,
+        public static T NotNull<T>(T reference,
             [CallerMemberName] string memberName = "",
             [CallerFilePath] string sourceFilePath = "",
             [CallerLineNumber] int sourceLineNumber = 0) where T : class

@@ -16,7 +16,7 @@ namespace Prinonor.Common.Types
                 .ToList();
         }
 
-        public static IEnumerable<Type> GetTypesWith<TAttribute>(IEnumerable<Assembly> assemblies, bool inherit, Func<TypeInfo, bool> filter = null)
+        public static IEnumerable<Type> GetTypesWith<TAttribute>(this IEnumerable<Assembly> assemblies, bool inherit, Func<TypeInfo, bool> filter = null)
             where TAttribute : Attribute
         {
             return GetTypeInfosForTypesWith<TAttribute>(assemblies, inherit, filter)

@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using Prinonor.Common.Diagnostics;
 using Prinonor.Common.Extensions;
 using Prinonor.Common.Sqlite.Database;
 

@@ -1,7 +1,6 @@
 using System;
 using Prinonor.Common.Debugging;
 using Prinonor.Common.Debugging.Log;
-using Prinonor.Common.Mono;
 using SQLite;
 
 namespace Prinonor.Common.Sqlite.Utils.SqlLogger

@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using Prinonor.Common.Diagnostics;
 using Prinonor.Common.Extensions;
 using Prinonor.Common.Debugging;
 using Prinonor.Common.Debugging.Log;
@@ -24,7 +23,7 @@ namespace Prinonor.Common.Sqlite.Utils.SqlLogger
 		public SqlLogTarget(
 			Func<Task<SQLiteAsyncConnection>> connectionFunction,
 			Func<LogEntry, object> logEntryCreationFunction = null,
-			Severity minSeverity = Severity.Information,
+			Severity minSeverity = Severity.Info,
 			uint maxBufferSize = DefaultMaxBufferSize)
 		{
 			_connectionFunction = SimpleContracts.NotNull(connectionFunction);

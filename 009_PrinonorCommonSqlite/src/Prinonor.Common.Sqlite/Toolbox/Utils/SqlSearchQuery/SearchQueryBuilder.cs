@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
-using Prinonor.Common.Cloning;
-using Prinonor.Common.Diagnostics;
 using Prinonor.Common.Sqlite.Database;
 
 namespace Prinonor.Common.Sqlite.Utils.Search

@@ -1,0 +1,8 @@
+namespace Prinonor.Common.Sqlite.Utils.Batch
+{
+    public enum InsertType
+    {
+        Insert,
+        InsertOrReplace
+    }
+}
