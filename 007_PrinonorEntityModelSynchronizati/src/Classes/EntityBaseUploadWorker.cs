@@ -1,7 +1,6 @@
 using System;
 using System.Linq.Expressions;
 using Prinonor.ContentModel.Progress;
-using Prinonor.ContentModel.Extensions;
 using Prinonor.Common;
 using Prinonor.Common.Extensions;
 using System.Threading;

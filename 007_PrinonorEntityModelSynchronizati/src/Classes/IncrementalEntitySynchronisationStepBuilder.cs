@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Prinonor.Common.Streaming;
-using Prinonor.EntityModel.Sqlite.StreamOperations;
 using Prinonor.EntityModel.Synchronization.Extensions;
-using Prinonor.EntityModel.Synchronization.Implementations.TaskFunction.WorkStates;
 
 namespace Prinonor.EntityModel.Synchronization.Implementations.TaskFunction.Incremental
 {

@@ -64,7 +64,7 @@ namespace Prinonor.EntityModel.Synchronization.HttpTools
             return send.WithAsyncPolicy(_policy);
         }
 
-        public async Task<IAuthentication> RefreshTokenIfExpired(CancellationToken cancellationToken, bool forceTokenRefresh = false)
+        public async Task<IAuthentication> RefreshTokenIfExpired(CancellationToken cancellationToken = default, bool forceTokenRefresh = false)
         {
             Logger.Info($"Locked for Refreshing Authentication");
             using (await _mutex.LockAsync(cancellationToken).ConfigureAwait(false))

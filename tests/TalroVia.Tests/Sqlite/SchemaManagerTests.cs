@@ -1,6 +1,7 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
+using Prinonor.Common.Sqlite;
 using Prinonor.Common.Sqlite.Database;
 using Prinonor.Common.Sqlite.Extensions;
 using Prinonor.Common.Sqlite.Schema;

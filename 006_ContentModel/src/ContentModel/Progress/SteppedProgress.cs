@@ -36,3 +36,21 @@ namespace Prinonor.ContentModel.Progress
         }
     }
 }
+
+namespace Prinonor.ContentModel.Progress
+{
+    /// <summary>
+    /// Reports the progress within the current step of a <see cref="SteppedProgress"/>.
+    /// </summary>
+    public class SteppedSubProgress : IProgress<ProgressState>
+    {
+        private readonly SteppedProgress _steps;
+
+        public SteppedSubProgress(SteppedProgress steps)
+        {
+            _steps = steps;
+        }
+
+        public void Report(ProgressState value) => _steps.SubProgress(value);
+    }
+}

@@ -5,7 +5,6 @@ using System.Linq.Expressions;
 using System.Threading;
 using System.Threading.Tasks;
 using Prinonor.Common;
-using Prinonor.Common.Expressions;
 using Prinonor.Common.Extensions;
 using Prinonor.ContentModel.Progress;
 using Prinonor.EntityModel.Generics;

@@ -1,6 +1,4 @@
 using Prinonor.Common.Sqlite.Database;
-using Prinonor.EntityModel.Models;
-using Prinonor.EntityModel.Synchronization.Implementations.Entity;
 using System;
 using System.Collections.Generic;
 

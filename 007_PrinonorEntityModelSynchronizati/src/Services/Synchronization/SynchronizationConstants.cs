@@ -1,5 +1,4 @@
 using Prinonor.EntityModel.Synchronization.Implementations;
-using Prinonor.EntityModel.Validation;
 
 namespace Prinonor.EntityModel.Synchronization.Services.Synchronization
 {

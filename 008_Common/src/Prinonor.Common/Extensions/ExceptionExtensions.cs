@@ -18,5 +18,13 @@ namespace Prinonor.Common.Extensions
             }
             return sb.ToString();
         }
+
+        /// <summary>
+        /// The messages of the exception and its inner exceptions, then where it was thrown.
+        /// </summary>
+        public static string GetExceptionMessageForDisplay(this Exception exception)
+        {
+            return exception.CompleteMessage() + Environment.NewLine + exception.StackTrace;
+        }
     }
 }

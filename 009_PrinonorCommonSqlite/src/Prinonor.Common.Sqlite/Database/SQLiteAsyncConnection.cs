@@ -66,6 +66,11 @@ namespace Prinonor.Common.Sqlite.Database
             return LockedAsync(connection => connection.InsertAll(items, runInTransaction));
         }
 
+        public Task<int> InsertOrReplaceAsync(object item)
+        {
+            return LockedAsync(connection => connection.InsertOrReplace(item));
+        }
+
         public Task<int> UpdateAsync(object item)
         {
             return LockedAsync(connection => connection.Update(item));

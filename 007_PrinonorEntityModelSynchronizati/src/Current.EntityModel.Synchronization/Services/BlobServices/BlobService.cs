@@ -6,7 +6,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Prinonor.BlobStorage.Models;
 using Prinonor.BlobStorage.Services;
-using Prinonor.Common.Cancellation;
 using Prinonor.Common.Debugging;
 using Prinonor.Common.Extensions;
 using Prinonor.Common.Util;

@@ -41,7 +41,7 @@ namespace Prinonor.EntityModel.Synchronization.Services.ClientProvider
         .WithBaseAddress(_appConfiguration.BaseUrl)
         .WithTimeout(1.Minutes())
         .WithVersionHeader(_appConfiguration, _appVersionService)
-        .WithAppHeader(_appConfiguration, _appVersionService);
+        .WithAppHeader();
     }
 
     protected override JsonHttpClient CreateJsonHttpClient(HttpClient client) =>

@@ -2,22 +2,16 @@ using System;
 using System.Data.Common;
 using System.IO;
 using System.Threading.Tasks;
-using Prinonor.Common.Constraints;
 using Prinonor.Common.Debugging;
 using Prinonor.Common.Extensions;
-using Prinonor.Common.Notification.Limiter;
 using Prinonor.Common.Sqlite;
 using Prinonor.Common.Sqlite.Configurations;
 using Prinonor.Common.Sqlite.Database;
 using Prinonor.Common.Sqlite.Exceptions;
 using Prinonor.Common.Sqlite.Extensions;
-using Prinonor.Common.Sqlite.LazySetup;
-using Prinonor.Common.Sqlite.LazySetup.Commands;
 using Prinonor.Common.Sqlite.Schema;
 using Prinonor.Common.Sqlite.Services;
 using Prinonor.Common.Sqlite.Views;
-using Prinonor.ContentModel.Status;
-using Prinonor.ContentModel.Transactional;
 using Prinonor.EntityModel.Implementations;
 using Prinonor.EntityModel.SQLite;
 using Prinonor.EntityModel.Sqlite.Transactional;
@@ -31,6 +25,7 @@ using JetBrains.Annotations;
 using Nito.AsyncEx;
 using Serilog;
 using SQLite;
+using NotNullAttribute = JetBrains.Annotations.NotNullAttribute;
 
 namespace Prinonor.EntityModel.Synchronization.Services.Database
 {

@@ -3,8 +3,6 @@ using System.Data.Common;
 using System.Threading.Tasks;
 using Prinonor.Common.Sqlite.Database;
 using Prinonor.Common.Sqlite.Exceptions;
-using Prinonor.Common.Sqlite.LazySetup.Commands;
-using Prinonor.ContentModel.Status;
 using Prinonor.EntityModel.Implementations;
 using Prinonor.EntityModel.Sqlite.Transactional;
 using Prinonor.EntityModel.Synchronization.EntityManagement;

@@ -29,7 +29,6 @@ using Prinonor.EntityModel.Synchronization.Services.Synchronization.Lock;
 using Prinonor.EntityModel.Synchronization.Services.Synchronization.Steps;
 using Prinonor.EntityModel.Synchronization.Services.User;
 using Prinonor.EntityModel.Synchronization.Util;
-using Prinonor.EntityModel.Synchronization.Util.Http;
 
 namespace Prinonor.EntityModel.Synchronization.Services.Synchronization
 {

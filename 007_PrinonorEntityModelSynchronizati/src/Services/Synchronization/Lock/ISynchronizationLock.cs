@@ -1,5 +1,4 @@
 using System.Threading;
-using Nito.AsyncEx.Coordination;
 
 namespace Prinonor.EntityModel.Synchronization.Services.Synchronization.Lock
 {

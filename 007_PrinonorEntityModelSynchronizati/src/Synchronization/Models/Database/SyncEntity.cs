@@ -1,7 +1,6 @@
 using System;
 using Prinonor.Common.ObjectModel;
 using Prinonor.ContentModel;
-using Prinonor.EntityModel.Synchronization.Models.Enums;
 using Newtonsoft.Json;
 
 namespace Prinonor.EntityModel.Synchronization.Models.Database
@@ -15,7 +14,7 @@ namespace Prinonor.EntityModel.Synchronization.Models.Database
     public abstract class SyncEntity : ISyncEntity
     {
         // Generic
-        [SQLite.PrimaryKey]
+        [global::SQLite.PrimaryKey]
         [JsonProperty("Id", Required = Required.Always)]
         public Guid Id { get; set; }
         

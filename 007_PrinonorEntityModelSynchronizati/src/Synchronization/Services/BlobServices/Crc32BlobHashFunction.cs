@@ -1,7 +1,7 @@
 using System.IO;
 using System.Security.Cryptography;
 using System.Threading.Tasks;
-using Crc32;
+using Force.Crc32;
 using Prinonor.BlobStorage.Services;
 
 namespace Prinonor.EntityModel.Synchronization.Services.BlobServices

@@ -9,9 +9,9 @@ namespace Prinonor.EntityModel.Synchronization.Models.Database
     public class EntitySchemaVersionAttribute : Attribute
     {
         public uint Version { get; }
-        public EntitySchemaVersionAttribute(uint version)
+        public EntitySchemaVersionAttribute(uint schemaVersion)
         {
-            Version = version;
+            Version = schemaVersion;
         }
     }
 }

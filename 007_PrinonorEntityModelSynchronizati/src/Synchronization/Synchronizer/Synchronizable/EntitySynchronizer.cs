@@ -5,7 +5,6 @@ using Prinonor.Common.Sqlite.Database;
 using Prinonor.Common.Sqlite.Utils;
 using Prinonor.Common.Sqlite.Utils.Batch;
 using Prinonor.Common.Streaming;
-using Prinonor.Common.Utils.Collections;
 using Prinonor.EntityModel.Synchronization.Implementations.IdentityGuided;
 using Prinonor.EntityModel.Synchronization.Implementations.TaskFunction;
 using Prinonor.EntityModel.Synchronization.Implementations.TaskFunction.Identity;

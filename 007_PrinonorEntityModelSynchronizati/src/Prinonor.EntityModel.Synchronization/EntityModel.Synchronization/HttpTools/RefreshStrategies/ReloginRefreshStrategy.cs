@@ -4,7 +4,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Prinonor.Common.Extensions;
 using Prinonor.EntityModel.Synchronization.Models.Login;
-using MvvmCross.Logging;
 using MvvmCross.Navigation;
 
 namespace Prinonor.EntityModel.Synchronization.HttpTools.RefreshStrategies

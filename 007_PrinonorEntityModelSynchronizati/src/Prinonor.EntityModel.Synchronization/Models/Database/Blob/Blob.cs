@@ -1,7 +1,5 @@
 using System;
 using Prinonor.BlobStorage.Models;
-using Prinonor.EntityModel.Annotation;
-using Prinonor.EntityModel.Uploading;
 using Newtonsoft.Json;
 
 namespace Prinonor.EntityModel.Synchronization.Models.Database.Blob

@@ -1,4 +1,3 @@
-using Prinonor.EntityModel.Annotation;
 using System;
 
 namespace Prinonor.EntityModel.Synchronization.Models.Database.Blob

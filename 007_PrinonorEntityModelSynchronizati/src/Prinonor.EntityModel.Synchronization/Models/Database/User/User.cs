@@ -1,5 +1,4 @@
 using Prinonor.ContentModel;
-using Prinonor.EntityModel.Annotation;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using SQLite;

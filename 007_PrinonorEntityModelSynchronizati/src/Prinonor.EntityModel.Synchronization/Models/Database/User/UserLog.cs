@@ -1,5 +1,4 @@
 using System;
-using Prinonor.EntityModel.Annotation;
 using Newtonsoft.Json;
 
 namespace Prinonor.EntityModel.Synchronization.Models.Database.User

@@ -1,4 +1,3 @@
-using Prinonor.EntityModel.Annotation;
 using Newtonsoft.Json;
 using SQLite;
 

@@ -5,7 +5,6 @@ using Prinonor.Common.Extensions;
 using Prinonor.Common.Sqlite;
 using Prinonor.Common.Sqlite.Database;
 using Prinonor.Common.Sqlite.Schema;
-using Prinonor.EntityModel.Sqlite.Schema;
 using Prinonor.EntityModel.Synchronization.Models.Database.User;
 using SQLite;
 

@@ -4,8 +4,6 @@ using System.Threading.Tasks;
 using Prinonor.Common.Sqlite;
 using Prinonor.Common.Sqlite.Database;
 using Prinonor.Common.Sqlite.Schema;
-using Prinonor.EntityModel.Sqlite.Parser;
-using Prinonor.EntityModel.Sqlite.Schema;
 using Prinonor.EntityModel.Synchronization.EntityManagement;
 using Prinonor.EntityModel.Synchronization.Models.Database;
 

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Prinonor.Common;
 using Prinonor.Common.Net.Http;
 using Prinonor.Common.Util;
+using Prinonor.Common.Extensions;
 using Prinonor.EntityModel.Synchronization.Models.Synchronization;
 using Nito.AsyncEx;
 

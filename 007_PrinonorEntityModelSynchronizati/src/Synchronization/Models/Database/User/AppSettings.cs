@@ -1,6 +1,5 @@
 using Prinonor.Common.ObjectModel;
 using Prinonor.ContentModel;
-using Prinonor.EntityModel.Synchronization.Models.Enums;
 using Newtonsoft.Json;
 
 namespace Prinonor.EntityModel.Synchronization.Models.Database.User

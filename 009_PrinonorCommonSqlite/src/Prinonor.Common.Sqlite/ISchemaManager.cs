@@ -2,8 +2,9 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Prinonor.Common.Sqlite.Database;
+using Prinonor.Common.Sqlite.Schema;
 
-namespace Prinonor.Common.Sqlite.Schema
+namespace Prinonor.Common.Sqlite
 {
     /// <summary>
     /// Builds, updates, recreates and drops the schema of a database.
