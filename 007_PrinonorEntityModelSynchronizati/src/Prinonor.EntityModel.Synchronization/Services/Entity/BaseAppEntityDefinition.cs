@@ -73,7 +73,7 @@ namespace Prinonor.EntityModel.Synchronization.Services.Entity
         {
         }
 
-        protected void Add<TEntity>(JsonHttpClient httpClient, string endpoint, SynchronizationDirection synchronizationDirection, bool isActivated = true) where TEntity : class, ISynchronizable<Guid, long>, new()
+        protected void Add<TEntity>(JsonHttpClient httpClient, string endpoint, SynchronizationDirection synchronizationDirection = SynchronizationDirection.Incoming, bool isActivated = true) where TEntity : class, ISynchronizable<Guid, long>, new()
         {
             var synchronizationStepBuilder = GetSyncHandler(synchronizationDirection, isActivated);
 

@@ -9,7 +9,7 @@ namespace Prinonor.EntityModel.Synchronization.Services.Synchronization
     {
         private readonly JsonConverter _deletedAtToSyncStateConverter = new SyncStateConverter(SynchronizationConstants.StatusOk, SynchronizationConstants.StatusDelete, DeletedAtPropertyName);
 
-        private const string DeletedAtPropertyName = "DeletedAt";
+        private const string DeletedAtPropertyName = "deleted_at";
 
         protected override JsonConverter? ResolveContractConverter(Type objectType)
         {
