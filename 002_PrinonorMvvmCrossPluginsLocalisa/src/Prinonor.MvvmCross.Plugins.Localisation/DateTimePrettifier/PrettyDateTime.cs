@@ -36,7 +36,7 @@ namespace Prinonor.MvvmCross.Plugins.Localisation.DateTimePrettifier
 
 			var isToday = now.Date == currentTime.Date;
 
-			if (totalDays > 0 || isToday)
+			if (difference > TimeSpan.Zero || isToday)
 			{
 				return isToday ? IsReferenceDay(difference) : WasInPast(difference);
 			}
