@@ -20,6 +20,8 @@ namespace Prinonor.Common.Sqlite.Database
             SynchronousConnection = SimpleContracts.NotNull(connection);
         }
 
+        public SQLiteConnectionWithLock GetConnection() => SynchronousConnection;
+
         protected Task<T> LockedAsync<T>(Func<SQLiteConnectionWithLock, T> action)
         {
             return Task.Factory.StartNew(() =>

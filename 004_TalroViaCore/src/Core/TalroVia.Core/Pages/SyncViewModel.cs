@@ -107,7 +107,7 @@ public class SyncViewModel : ReactiveObject, INavigationAware
 
     private static SynchronizationSettings CreateSyncSettings()
     {
-        var syncSettings = new SynchronizationSettings(SynchronizationDirection.Pull)
+        var syncSettings = new SynchronizationSettings(SynchronizationDirection.Incoming)
         {
             WithRepairSync = false
         };

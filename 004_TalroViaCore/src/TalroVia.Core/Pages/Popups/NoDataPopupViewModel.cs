@@ -1,6 +1,5 @@
 using TalroVia.Core.Pages.Popups.PopupContent;
 using TalroVia.Core.Pages.Tiles;
-using TalroVia.Core.Pages.Web;
 using TalroVia.Core.Shared.Contracts;
 using ReactiveUI;
 

@@ -2,7 +2,6 @@ using System.Diagnostics.Contracts;
 using System.IO;
 using System.Runtime.InteropServices.JavaScript;
 using System.Threading.Tasks;
-using Prinonor.BlobStorage.Contracts;
 using System.Security.Cryptography;
 
 namespace TalroVia.Core.Shared.Contracts;

@@ -1,4 +1,3 @@
-using TalroVia.Core.Shared.Database.Dao;
 using Prinonor.EntityModel.Sqlite;
 
 namespace TalroVia.Core.Shared.Database;

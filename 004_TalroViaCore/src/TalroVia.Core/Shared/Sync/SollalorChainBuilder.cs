@@ -2,7 +2,6 @@ using TalroVia.Core.Shared.Sync.Steps;
 using Prinonor.ContentModel.Threading;
 using Prinonor.EntityModel.Synchronization;
 using Prinonor.EntityModel.Synchronization.Implementations.TaskFunction;
-using Prinonor.EntityModel.Synchronization.Models.Database.Result;
 using Prinonor.EntityModel.Synchronization.Services.BlobServices;
 using Prinonor.EntityModel.Synchronization.Services.ClientProvider;
 using Prinonor.EntityModel.Synchronization.Services.Entity;

@@ -63,12 +63,12 @@ public class SollalorSynchronizationService : ISynchronizationService
                 WithRepairSync = settings.WithRepairSync
             })
             : RequestSyncInBothDirections(new SynchronizationSettings(
-                SynchronizationDirection.BothDirections));
+                SynchronizationDirection.Both));
     }
 
     public Task<SynchronizationInfo> RequestBaseSync()
     {
-        return RequestSyncInBothDirections(new SynchronizationSettings(SynchronizationDirection.Pull)
+        return RequestSyncInBothDirections(new SynchronizationSettings(SynchronizationDirection.Incoming)
         {
             WithRepairSync = false
         });
@@ -92,7 +92,7 @@ public class SollalorSynchronizationService : ISynchronizationService
         var user = await _userService.GetCurrentActiveUser().AnyContext() ??
                    throw new InvalidOperationException("No user found while synchronizing!");
 
-        settings ??= new SynchronizationSettings(SynchronizationDirection.BothDirections);
+        settings ??= new SynchronizationSettings(SynchronizationDirection.Both);
         settings.RepairAll = false;
 
         var connection = user.UserConnection;
@@ -220,7 +220,7 @@ public class SollalorSynchronizationService : ISynchronizationService
         SynchronizationSettings settings,
         Prinonor.Common.Sqlite.Database.SQLiteAsyncConnectionExt connection,
         Type repairSyncType,
-        SynchronizationDirection direction = SynchronizationDirection.BothDirections)
+        SynchronizationDirection direction = SynchronizationDirection.Both)
     => new(direction, BuildSynchronizationSteps(settings, connection, repairSyncType));
 
     private List<IEntitySynchronisationBuilder> BuildSynchronizationSteps(SynchronizationSettings settings,

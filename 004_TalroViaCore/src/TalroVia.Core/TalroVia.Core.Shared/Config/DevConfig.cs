@@ -4,5 +4,5 @@ namespace TalroVia.Core.Shared.Config;
 
 public class DevConfig : DevConfiguration
 {
-	public override string BaseUrl => "https://backend-dev.example";
+	public override string BaseUrl => Xamarin.Essentials.Preferences.Get(baseUrlKey, "https://backend-dev.example");
 }

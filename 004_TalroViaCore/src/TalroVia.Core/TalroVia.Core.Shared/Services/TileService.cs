@@ -1,6 +1,5 @@
 using TalroVia.Core.Pages.Tiles;
 using TalroVia.Core.Shared.Database.Models;
-using TalroVia.Core.Shared.Extensions;
 using TalroVia.Core.Shared.Services.Pages.Tiles;
 using TalroVia.Core.Shared.Sync.Models;
 using Prinonor.EntityModel.Synchronization.Services.User;

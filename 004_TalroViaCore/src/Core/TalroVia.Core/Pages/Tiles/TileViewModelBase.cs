@@ -20,7 +20,7 @@ public abstract class TileViewModelBase : ReactiveObject, ITile
 {
     [Reactive] public string Headline { get; set; }
     [Reactive] public string ImageSource { get; set; }
-    [Reactive] public ObservableCollection<ITile> Tiles { get; set; }
+    [Reactive] public ObservableCollection<ITile> Tiles { get; set; } = new();
     public Guid Id { get; set; }
     public static ITile SelectedTile { get; set; }
     public static INavigationService NavigationService { get; set; }

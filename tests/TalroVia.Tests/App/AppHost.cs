@@ -1,0 +1,217 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading.Tasks;
+using CommunityToolkit.Mvvm.DependencyInjection;
+using Microsoft.Extensions.DependencyInjection;
+using Prinonor.EntityModel.Synchronization;
+using Prinonor.EntityModel.Synchronization.Models.Database.User;
+using Prinonor.EntityModel.Synchronization.Models.Login;
+using Prinonor.EntityModel.Synchronization.Services.BlobServices;
+using Prinonor.EntityModel.Synchronization.Services.ClientProvider;
+using Prinonor.EntityModel.Synchronization.Services.Configuration;
+using Prinonor.EntityModel.Synchronization.Services.Database;
+using Prinonor.EntityModel.Synchronization.Services.DeviceInfo;
+using Prinonor.EntityModel.Synchronization.Services.Entity;
+using Prinonor.EntityModel.Synchronization.Services.ExceptionLog;
+using Prinonor.EntityModel.Synchronization.Services.Settings;
+using Prinonor.EntityModel.Synchronization.Services.Synchronization;
+using Prinonor.EntityModel.Synchronization.Services.Synchronization.Lock;
+using Prinonor.EntityModel.Synchronization.Services.Synchronization.Steps;
+using Prinonor.EntityModel.Synchronization.Services.User;
+using Prinonor.MediaViewer.Core.Services.BlobLoader;
+using TalroVia.Core.Pages;
+using TalroVia.Core.Pages.AppStore;
+using TalroVia.Core.Pages.Popups;
+using TalroVia.Core.Pages.Tiles.Benefits;
+using TalroVia.Core.Pages.Tiles.Comparison;
+using TalroVia.Core.Pages.Tiles.Gallery;
+using TalroVia.Core.Pages.Tiles.Products;
+using TalroVia.Core.Pages.Tiles.References;
+using TalroVia.Core.Shared.Config;
+using TalroVia.Core.Shared.Contracts;
+using TalroVia.Core.Shared.Database;
+using TalroVia.Core.Shared.Device;
+using TalroVia.Core.Shared.Services;
+using TalroVia.Core.Shared.Services.Pages.Tiles;
+using TalroVia.Core.Shared.Services.Sync;
+using TalroVia.Core.Shared.Services.Sync.Schema;
+using TalroVia.Core.Shared.Settings;
+using TalroVia.WinUI.Services.Database;
+using TalroVia.WinUI.Services.Device;
+using Xunit;
+
+namespace TalroVia.Tests.App
+{
+    /// <summary>
+    /// The app's services composed as App.ConfigureServices composes them, with its local data in a fresh folder;
+    /// only the WinUI-bound services are replaced by the smallest classes that behave like them.
+    /// </summary>
+    public sealed class AppHost
+    {
+        private static readonly ForwardingServiceProvider Current = new ForwardingServiceProvider();
+
+        static AppHost()
+        {
+            Ioc.Default.ConfigureServices(Current);
+        }
+
+        public IServiceProvider Services { get; }
+        public TestNavigationService Navigation { get; } = new TestNavigationService();
+        public TestAppSettings Settings { get; } = new TestAppSettings();
+
+        public AppHost(string baseUrl, IDeviceInfoService deviceInfoService = null)
+        {
+            var dataHome = Directory.CreateTempSubdirectory().FullName;
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", dataHome);
+            Environment.SetEnvironmentVariable("LOCALAPPDATA", dataHome);
+            new DevConfig().SetBaseUrl(baseUrl);
+
+            var services = new ServiceCollection();
+            services.AddSingleton<INavigationService>(Navigation);
+            services.AddSingleton<IAppConfiguration, DevConfig>();
+            services.AddSingleton<IAppEntityDefinition, SollalorEntityDefinition>();
+            services.AddSingleton<IAppVersionService, TalroViaVersionService>();
+            services.AddSingleton<IAppSettingsService, AppSettingsService>();
+            services.AddSingleton<IUserService, SollalorUserService>();
+            services.AddSingleton<ITileTypeService, TileTypeService>();
+            services.AddSingleton<IGalleryTileService, GalleryTileService>();
+            services.AddSingleton<IGalleryImageService, GalleryImageService>();
+            services.AddSingleton<IReferencesTileService, ReferenceTileService>();
+            services.AddSingleton<IReferenceFeatureService, ReferenceFeatureService>();
+            services.AddSingleton<IReferenceImageService, ReferenceImageService>();
+            services.AddSingleton<IReferenceProductService, ReferenceProductService>();
+            services.AddSingleton<ITileService, TileService>();
+            services.AddSingleton<IPageCreationService, PageCreationService>();
+            services.AddSingleton<IPageConnectionService, PageConnectionService>();
+            services.AddSingleton<ITileViewModelCreatorService, TileViewModelCreatorService>();
+            services.AddSingleton<ILanguageInitialisationService, LanguageInitialisationService>();
+            services.AddSingleton<IAppStore, AppStore>();
+            services.AddSingleton<IAppSettings>(Settings);
+            services.AddSingleton<IProductService, ProductService>();
+            services.AddSingleton<IProductFeatureService, ProductFeatureService>();
+            services.AddSingleton<IProductDetailTileService, ProductDetailTileService>();
+            services.AddSingleton<IComparisonTileService, ComparisonTileService>();
+            services.AddSingleton(deviceInfoService ?? new DeviceInfoService());
+            services.AddSingleton<IBenefitTileService, BenefitTileService>();
+            services.AddSingleton<IBenefitCategoryService, BenefitCategoryService>();
+            services.AddSingleton<IBenefitCategoryFeatureService, BenefitCategoryFeatureService>();
+
+            services.AddSingleton<IHttpClientProvider, SollalorHttpClientProvider>();
+            services.AddSingleton<ISynchronizableStatusConstraintsCollection>(SynchronizationConstants.StatusConstraintsCollection);
+            services.AddSingleton<ISyncChainBuilder, SollalorChainBuilder>();
+            services.AddSingleton<ISynchronizationLock, SynchronizationLock>();
+            services.AddSingleton<ICacheCleaner, SollalorCacheCleaner>();
+            services.AddSingleton<IDeviceInfoProvider, TestDeviceInfoProvider>();
+            services.AddSingleton<IExceptionLogService, ExceptionLogService>();
+            services.AddSingleton<ISynchronizationService, SollalorSynchronizationService>();
+            services.AddSingleton<IBlobLoaderService, SollalorBlobService>();
+            services.AddSingleton<IBlobService, SollalorBlobService>();
+            services.AddSingleton<ISollalorBlobService, SollalorBlobService>();
+            services.AddSingleton<IBlobPathService, SollalorBlobPathService>();
+            services.AddSingleton<IBlobUploadIdentityManager, BlobUploadIdentityManager>();
+            services.AddSingleton<IAppSchemaManager, SollalorSchemaManager>();
+            services.AddSingleton<IDatabaseService, SollalorDatabaseService>();
+            services.AddSingleton<ISollalorDatabaseValidatorService, SollalorDatabaseValidatorService>();
+            services.AddSingleton<IDatabasePathService>(new SollalorDatabasePathService(isTestBuild: false));
+
+            services.AddTransient<MainViewModel>();
+            services.AddTransient<PopupViewModel>();
+            services.AddTransient<DetailViewModel>();
+            services.AddTransient<SyncViewModel>();
+            services.AddTransient<NoDataPopupViewModel>();
+
+            Services = services.BuildServiceProvider();
+            Current.Inner = Services;
+        }
+
+        public T Get<T>() => Services.GetRequiredService<T>();
+
+        /// <summary>
+        /// What App.SetupSync does at start: the entity definitions and the app's default user.
+        /// </summary>
+        public async Task SetupSync()
+        {
+            var auth = new Authentication
+            {
+                AccessTokenExpiryDate = DateTimeOffset.MaxValue,
+                User = new User
+                {
+                    Id = Guid.Parse("30bd9892-790b-4d44-b42d-42f43b7bd942"),
+                    Name = "Default User",
+                    Email = string.Empty
+                }
+            };
+
+            Get<IAppEntityDefinition>().SetupEntities();
+            await Get<IUserService>().SetCurrentUser(auth);
+        }
+
+        private class ForwardingServiceProvider : IServiceProvider
+        {
+            public IServiceProvider Inner { get; set; }
+
+            public object GetService(Type serviceType) => Inner?.GetService(serviceType);
+        }
+    }
+
+    [CollectionDefinition(nameof(AppHost), DisableParallelization = true)]
+    public class AppHostCollection
+    {
+    }
+
+    /// <summary>
+    /// Like the WinUI navigation service: remembers the page key, hands the navigation context's parameter to the
+    /// context when it is navigation aware, and goes back to the page before.
+    /// </summary>
+    public class TestNavigationService : INavigationService
+    {
+        public List<string> PageKeys { get; } = new List<string>();
+        public bool NavigatedToMainPage { get; private set; }
+
+        public bool NavigateTo(string pageKey, object parameter, bool clearNavigation = false)
+        {
+            PageKeys.Add(pageKey);
+            if (parameter is TalroVia.Core.Shared.Others.NavigationContext navigationContext && navigationContext.Context is INavigationAware aware)
+            {
+                aware.OnNavigatedTo(navigationContext.Parameter);
+            }
+            return true;
+        }
+
+        public bool GoBack()
+        {
+            if (PageKeys.Count == 0) return false;
+            PageKeys.RemoveAt(PageKeys.Count - 1);
+            return true;
+        }
+
+        public void SetFrameContent(object content)
+        {
+        }
+
+        public void NavigateToMainPage()
+        {
+            NavigatedToMainPage = true;
+        }
+    }
+
+    /// <summary>
+    /// Like the WinUI settings: string values by key, the empty string for a key never saved.
+    /// </summary>
+    public class TestAppSettings : IAppSettings
+    {
+        private readonly Dictionary<string, string> _values = new Dictionary<string, string>();
+
+        public string GetPreferenceByKey(string key) => _values.TryGetValue(key, out var value) ? value : string.Empty;
+
+        public void SavePreferenceByKey(string key, string value) => _values[key] = value;
+    }
+
+    public class TestDeviceInfoProvider : IDeviceInfoProvider
+    {
+        public string GetAppVersion() => "1.0.0.0";
+        public string GetDeviceInformationAsJson() => "{}";
+        public string GetDeviceInformationAsHtmlTable() => "<table></table>";
+    }
+}
