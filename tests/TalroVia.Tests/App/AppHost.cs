@@ -60,9 +60,11 @@ namespace TalroVia.Tests.App
         public TestNavigationService Navigation { get; } = new TestNavigationService();
         public TestAppSettings Settings { get; } = new TestAppSettings();
 
-        public AppHost(string baseUrl, IDeviceInfoService deviceInfoService = null)
+        public string DataHome { get; }
+
+        public AppHost(string baseUrl, IDeviceInfoService deviceInfoService = null, string dataHome = null)
         {
-            var dataHome = Directory.CreateTempSubdirectory().FullName;
+            DataHome = dataHome ??= Directory.CreateTempSubdirectory().FullName;
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", dataHome);
             Environment.SetEnvironmentVariable("LOCALAPPDATA", dataHome);
             new DevConfig().SetBaseUrl(baseUrl);
@@ -206,6 +208,11 @@ namespace TalroVia.Tests.App
         public string GetPreferenceByKey(string key) => _values.TryGetValue(key, out var value) ? value : string.Empty;
 
         public void SavePreferenceByKey(string key, string value) => _values[key] = value;
+    }
+
+    public class OfflineDevice : IDeviceInfoService
+    {
+        public bool IsNetworkAvailable() => false;
     }
 
     public class TestDeviceInfoProvider : IDeviceInfoProvider

@@ -156,6 +156,7 @@ public class SollalorSynchronizationService : ISynchronizationService
             client.DefaultRequestHeaders.Remove(SyncDebugHeader);
             syncInfo.Finished = true;
             _currentSyncProcess.Clear();
+            syncInfo.AdvanceProgress(syncInfo.Progress);
         }
 
         LogExceptions(syncInfo.SynchronizationParameter.Exceptions);
