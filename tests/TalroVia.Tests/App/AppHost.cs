@@ -132,6 +132,20 @@ namespace TalroVia.Tests.App
         /// <summary>
         /// What App.SetupSync does at start: the entity definitions and the app's default user.
         /// </summary>
+        /// <summary>
+        /// A started app after its first sync of the content server: the main page with its pages.
+        /// </summary>
+        public static async Task<(AppHost, MainViewModel)> Synced(string baseUrl)
+        {
+            var host = new AppHost(baseUrl);
+            await host.SetupSync();
+            host.Get<SyncViewModel>().OnNavigatedTo(null);
+            await SampleContent.WaitUntil(() => host.Navigation.NavigatedToMainPage);
+            var main = host.Get<MainViewModel>();
+            await SampleContent.WaitUntil(() => main.SelectedPage != null && !main.IsBusy);
+            return (host, main);
+        }
+
         public async Task SetupSync()
         {
             var auth = new Authentication
@@ -168,13 +182,19 @@ namespace TalroVia.Tests.App
     /// </summary>
     public class TestNavigationService : INavigationService
     {
+        private readonly List<(string Key, object Context)> _stack = new List<(string, object)>();
+
         public List<string> PageKeys { get; } = new List<string>();
         public bool NavigatedToMainPage { get; private set; }
+        public object CurrentContext => _stack.Count == 0 ? null : _stack[^1].Context;
 
         public bool NavigateTo(string pageKey, object parameter, bool clearNavigation = false)
         {
+            var navigationContext = parameter as TalroVia.Core.Shared.Others.NavigationContext;
             PageKeys.Add(pageKey);
-            if (parameter is TalroVia.Core.Shared.Others.NavigationContext navigationContext && navigationContext.Context is INavigationAware aware)
+            _stack.Add((pageKey, navigationContext?.Context));
+            Show(navigationContext?.Context);
+            if (navigationContext?.Context is INavigationAware aware)
             {
                 aware.OnNavigatedTo(navigationContext.Parameter);
             }
@@ -183,9 +203,21 @@ namespace TalroVia.Tests.App
 
         public bool GoBack()
         {
-            if (PageKeys.Count == 0) return false;
-            PageKeys.RemoveAt(PageKeys.Count - 1);
+            if (_stack.Count == 0) return false;
+            _stack.RemoveAt(_stack.Count - 1);
+            Show(CurrentContext);
             return true;
+        }
+
+        /// <summary>
+        /// What the page showing a page or navigation tile does: that tile becomes the selected one.
+        /// </summary>
+        private static void Show(object context)
+        {
+            if (context is TalroVia.Core.Pages.PageViewModel or TalroVia.Core.Pages.Tiles.NavigationTileViewModel)
+            {
+                TalroVia.Core.Pages.Tiles.TileViewModelBase.SelectedTile = (TalroVia.Core.Pages.Tiles.ITile) context;
+            }
         }
 
         public void SetFrameContent(object content)
