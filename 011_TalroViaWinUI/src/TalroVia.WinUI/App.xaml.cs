@@ -15,7 +15,6 @@ using TalroVia.Core.Shared.Services.Pages.Tiles;
 using TalroVia.Core.Shared.Services.Sync;
 using TalroVia.Core.Shared.Services.Sync.Schema;
 using TalroVia.Core.Shared.Settings;
-using TalroVia.Core.Tiles;
 using TalroVia.WinUI.Activation;
 using TalroVia.WinUI.Contracts.Services;
 using TalroVia.WinUI.Services;
@@ -147,7 +146,7 @@ public partial class App : Microsoft.UI.Xaml.Application, IXamlMetadataProvider
 		serviceCollection.AddSingleton<ILanguageInitialisationService, LanguageInitialisationService>();
 		serviceCollection.AddSingleton<IAppStore, AppStore>();
 		serviceCollection.AddSingleton<IFileService, FileService>();
-		serviceCollection.AddSingleton<IAppSettings, AppSettings>();
+		serviceCollection.AddSingleton<IAppSettings, Services.AppSettings>();
 		serviceCollection.AddSingleton<IProductService, ProductService>();
 		serviceCollection.AddSingleton<IProductFeatureService, ProductFeatureService>();
 		serviceCollection.AddSingleton<IProductDetailTileService, ProductDetailTileService>();

@@ -2,6 +2,7 @@ using TalroVia.WinUI.Activation;
 using TalroVia.WinUI.Contracts.Services;
 
 using Microsoft.UI.Xaml;
+using Microsoft.UI.Xaml.Controls;
 
 namespace TalroVia.WinUI.Services;
 

@@ -1,5 +1,4 @@
 using TalroVia.Core.Pages;
-using TalroVia.Core.Pages.SyncCenter;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
 

@@ -12,7 +12,6 @@ using Microsoft.UI.Xaml.Navigation;
 
 using System;
 
-using Prinonor.MediaViewer.Core.Enum;
 
 namespace TalroVia.WinUI.Views;
 

@@ -1,0 +1,6 @@
+namespace TalroVia.WinUI.Contracts.Services;
+
+public interface IPageService
+{
+    Type GetPageType(string key);
+}
