@@ -5,11 +5,14 @@ using System.Linq;
 namespace Prinonor.ContentModel.Collections.Diff
 {
     /// <summary>
-    /// Container for results of comparing two enumerable sets of 'typed' objects; the comparer tells which list holds an object.
+    /// Container for results of comparing two enumerable sets of 'typed' objects.
     /// </summary>
     public class EnumerableDifferences<T> : IEnumerableDifferences<T>
     {
-        private readonly IEqualityComparer<T> _comparer;
+        /// <summary>
+        /// The comparer the instances were compared with.
+        /// </summary>
+        public IEqualityComparer<T> Comparer { get; }
 
         public IReadOnlyList<T> Unmodified { get; }
         public IReadOnlyList<T> Added { get; }
@@ -36,22 +39,11 @@ namespace Prinonor.ContentModel.Collections.Diff
 
         public EnumerableDifferences(IEqualityComparer<T> comparer, IEnumerable<T> unmodifiedInstances = null, IEnumerable<T> addedInstances = null, IEnumerable<T> removedInstances = null, IEnumerable<T> modifiedInstances = null)
         {
-            _comparer = comparer ?? EqualityComparer<T>.Default;
+            Comparer = comparer ?? EqualityComparer<T>.Default;
             Unmodified = (unmodifiedInstances ?? Enumerable.Empty<T>()).ToList();
             Added = (addedInstances ?? Enumerable.Empty<T>()).ToList();
             Removed = (removedInstances ?? Enumerable.Empty<T>()).ToList();
             Modified = (modifiedInstances ?? Enumerable.Empty<T>()).ToList();
-        }
-
-        /// <summary>
-        /// The difference an instance stands under, found with this container's comparer.
-        /// </summary>
-        public EnumerableDifference DifferenceOf(T instance)
-        {
-            if (Added.Contains(instance, _comparer)) return EnumerableDifference.Added;
-            if (Removed.Contains(instance, _comparer)) return EnumerableDifference.Removed;
-            if (Modified.Contains(instance, _comparer)) return EnumerableDifference.Modified;
-            return EnumerableDifference.None;
         }
     }
 }
