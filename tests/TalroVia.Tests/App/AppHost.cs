@@ -66,7 +66,6 @@ namespace TalroVia.Tests.App
         {
             DataHome = dataHome ??= Directory.CreateTempSubdirectory().FullName;
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", dataHome);
-            Environment.SetEnvironmentVariable("LOCALAPPDATA", dataHome);
             new DevConfig().SetBaseUrl(baseUrl);
 
             var services = new ServiceCollection();

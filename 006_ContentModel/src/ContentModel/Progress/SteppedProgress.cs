@@ -35,10 +35,7 @@ namespace Prinonor.ContentModel.Progress
             _progress?.Report(new ProgressState(_currentStep, _totalSteps, new[] {subState}));
         }
     }
-}
 
-namespace Prinonor.ContentModel.Progress
-{
     /// <summary>
     /// Reports the progress within the current step of a <see cref="SteppedProgress"/>.
     /// </summary>
