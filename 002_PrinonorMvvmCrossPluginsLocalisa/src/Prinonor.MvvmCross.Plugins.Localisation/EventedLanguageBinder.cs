@@ -1,3 +1,4 @@
+using System;
 using MvvmCross;
 using MvvmCross.Localization;
 using MvvmCross.Plugin.JsonLocalization;
@@ -10,7 +11,7 @@ namespace Prinonor.MvvmCross.Plugins.Localisation
     /// Use the ResourcesChanged event if you want to get notified when the data updates to respond to it.
     /// </summary>
     /// <remarks>See also: https://github.com/MvvmCross/MvvmCross/issues/2090</remarks>
-    public class EventedLanguageBinder : MvxLanguageBinder, IResourcesChanged
+    public class EventedLanguageBinder : MvxLanguageBinder, IResourcesChanged, IDisposable
     {
         /// <summary>
         /// Gets or sets the default language binder for the solution. This instance will host the events linking to
@@ -70,6 +71,18 @@ namespace Prinonor.MvvmCross.Plugins.Localisation
         private void TextProviderResourcesChanged(object sender)
         {
             ResourcesChanged?.Invoke(sender);
+        }
+
+        /// <summary>
+        /// Unbinds from the text provider builder's event; the next lookup binds again.
+        /// </summary>
+        public void Dispose()
+        {
+            if (_hasBoundToEvent && Mvx.TryResolve<IMvxTextProviderBuilder>(out var textProviderBuilder) && textProviderBuilder is IResourcesChanged obj)
+            {
+                obj.ResourcesChanged -= TextProviderResourcesChanged;
+            }
+            _hasBoundToEvent = false;
         }
     }
 }

@@ -21,6 +21,10 @@ namespace MvvmCross.ViewModels
     public abstract class MvxViewModel
     {
         public virtual Task Initialize() => Task.CompletedTask;
+
+        public virtual void ViewDestroy(bool viewFinishing = true)
+        {
+        }
     }
 }
 

@@ -4,6 +4,10 @@ using TalroVia.Core.Pages;
 using TalroVia.Core.Pages.Popups;
 using TalroVia.Core.Pages.Popups.PopupContent;
 using TalroVia.Core.Pages.Tiles;
+using TalroVia.Core.Pages.Tiles.Benefits;
+using TalroVia.Core.Pages.Tiles.Comparison;
+using TalroVia.Core.Pages.AppStore;
+using TalroVia.Core.Shared.Services;
 using TalroVia.Core.Shared.Settings;
 using TalroVia.Tests.Synchronization;
 using Xunit;
@@ -70,6 +74,23 @@ namespace TalroVia.Tests.App
 
             main.Tiles[0].InvokeAction();
             Assert.Same(main.Tiles[0], host.Navigation.CurrentContext);
+        }
+
+        [Fact]
+        public async Task SwipingBackFromASubPageOpensTheNavigationTileBeforeIt()
+        {
+            using var server = new ContentServer(SampleContent.Folder);
+            var (host, main) = await AppHost.Synced(server.BaseUrl);
+            var page = main.SelectedPage;
+            var compact = await OpenCompactSystems(main);
+            var other = new NavigationTileViewModel(host.Get<IComparisonTileService>(), host.Get<IBenefitTileService>(),
+                host.Get<ITileService>(), host.Get<IAppStore>()) {Headline = "Andere", Parent = page};
+            page.Tiles.Insert(0, other);
+            page.Tiles.Move(page.Tiles.IndexOf(Tile<ITile>(page, "Website")), 1);
+
+            main.SelectPreviousPage();
+
+            Assert.Same(other, host.Navigation.CurrentContext);
         }
 
         [Fact]

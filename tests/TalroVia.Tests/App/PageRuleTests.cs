@@ -47,6 +47,16 @@ namespace TalroVia.Tests.App
         }
 
         [Fact]
+        public async Task ATileIsFoundByItsId()
+        {
+            using var server = new ContentServer(SampleContent.Folder);
+            var (host, main) = await AppHost.Synced(server.BaseUrl);
+            var website = main.SelectedPage.Tiles.Single(t => t.Headline == "Website");
+
+            Assert.Equal("Website", (await host.Get<ITileService>().GetTileFromId(website.Id)).Name);
+        }
+
+        [Fact]
         public async Task TileTypesAreMappedByTheirName()
         {
             using var server = new ContentServer(SampleContent.Folder);

@@ -109,6 +109,22 @@ namespace TalroVia.Tests.App
         }
 
         [Fact]
+        public async Task ASyncRequestedForSomeEntitiesPullsOnlyThose()
+        {
+            using var server = new ContentServer(SampleContent.Folder);
+            var host = new AppHost(server.BaseUrl);
+            await host.SetupSync();
+
+            var info = await host.Get<ISynchronizationService>().RequestSync(new SynchronizationSettings(
+                Prinonor.EntityModel.Synchronization.SynchronizationDirection.Incoming, new List<Type> {typeof(LanguageEntity)}) {WithRepairSync = false});
+            await info.SynchronizationTask;
+
+            var connection = (await host.Get<IUserService>().GetUserConnection()).Connection;
+            Assert.Equal(2, await connection.Table<LanguageEntity>().CountAsync());
+            Assert.Equal(0, await connection.Table<TileEntity>().CountAsync());
+        }
+
+        [Fact]
         public async Task TheCleanupRemovesRowsMarkedDeleted()
         {
             using var server = new ContentServer(SampleContent.Folder);

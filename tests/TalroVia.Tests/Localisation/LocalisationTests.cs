@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Threading.Tasks;
 using MvvmCross;
 using MvvmCross.Localization;
 using MvvmCross.Plugin.JsonLocalization;
@@ -44,6 +45,41 @@ namespace TalroVia.Tests.Localisation
             Assert.Equal(1, changes);
             Assert.Equal("en", builder.GetLanguageTag());
             Assert.Equal("Hello", binder.GetText("hello"));
+        }
+
+        private class Screen : Prinonor.MvvmCross.Plugins.Localisation.ViewModels.LocalizedViewModel
+        {
+            public int TextSourceChanges;
+
+            protected override void RaiseTextSourceChanged(object sender) => TextSourceChanges++;
+        }
+
+        [Fact]
+        public async Task AScreenLoadsTheTextsOfTheUserLanguageAndLetsGoOfItsBinderWhenDestroyed()
+        {
+            var builder = new GermanEnglishTexts();
+            Mvx.RegisterSingleton<IMvxTextProviderBuilder>(builder);
+            Mvx.RegisterSingleton(builder.TextProvider);
+            var culture = CultureInfo.CurrentCulture;
+            var uiCulture = CultureInfo.CurrentUICulture;
+            CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("en-US");
+            var screen = new Screen();
+            try
+            {
+                await screen.Initialize();
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+                CultureInfo.CurrentUICulture = uiCulture;
+            }
+            Assert.Equal("en", builder.GetLanguageTag());
+            Assert.Equal("Hello", screen.TextSource.GetText("hello"));
+
+            screen.ViewDestroy();
+            builder.LoadResources("de");
+
+            Assert.Equal(0, screen.TextSourceChanges);
         }
 
         [Fact]

@@ -60,7 +60,7 @@ namespace Prinonor.MvvmCross.Plugins.Localisation.DateTimePrettifier
 
 			if (dayDiff < Calendar.DaysInAWeek)
 			{
-				return Translate(TranslationConfiguration.DaysAgo, currentTime, b => b.GetText(TextConstants.XDaysAgo, diff, currentTime));
+				return Translate(TranslationConfiguration.DaysAgo, currentTime, b => b.GetText(TextConstants.XDaysAgo, dayDiff, currentTime));
 			}
 
 			if (dayDiff < Calendar.DaysInAWeek*2)

@@ -1,3 +1,4 @@
+using System;
 using System.Globalization;
 using System.Threading.Tasks;
 using MvvmCross;
@@ -39,13 +40,19 @@ namespace Prinonor.MvvmCross.Plugins.Localisation.ViewModels
             return base.Initialize();
         }
 
+        public override void ViewDestroy(bool viewFinishing = true)
+        {
+            (_textSource as IDisposable)?.Dispose();
+            base.ViewDestroy(viewFinishing);
+        }
+
         private static void UpdateTranslationLanguage()
         {
             if (_languageInitialized) return;
 
             if (Mvx.TryResolve<IMvxTextProviderBuilder>(out var textProviderBuilder))
             {
-                var userLanguage = RegionInfo.CurrentRegion.TwoLetterISORegionName.ToLower();
+                var userLanguage = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName.ToLower();
 
                 textProviderBuilder.LoadResources(userLanguage);
                 _languageInitialized = true;

@@ -154,11 +154,18 @@ public class FileService : IFileService
         {
             DirectoryInfo info = new DirectoryInfo(folderPath);
 
-            var files = info.GetFiles();
+            var files = info.GetFiles("tmp_*");
 
             foreach (var fi in files)
             {
-                fi.Delete();
+                try
+                {
+                    fi.Delete();
+                }
+                catch (IOException)
+                {
+                    // still opened by a viewer, it is deleted with a later copy
+                }
             }
         }
     }

@@ -58,9 +58,10 @@ public class SollalorSynchronizationService : ISynchronizationService
     public Task<SynchronizationInfo> RequestSync(SynchronizationSettings? settings = null)
     {
         return settings != null
-            ? RequestSyncInBothDirections(new SynchronizationSettings(settings.SyncDirection)
+            ? RequestSyncInBothDirections(new SynchronizationSettings(settings.SyncDirection, settings.EntitiesToSync)
             {
-                WithRepairSync = settings.WithRepairSync
+                WithRepairSync = settings.WithRepairSync,
+                Concurrency = settings.Concurrency
             })
             : RequestSyncInBothDirections(new SynchronizationSettings(
                 SynchronizationDirection.Both));
@@ -131,7 +132,7 @@ public class SollalorSynchronizationService : ISynchronizationService
         var client = _httpClientProvider.HttpClient;
         client.WithHeader(SyncDebugHeader, Guid.NewGuid().ToString());
 
-        var linkedToken = CancellationTokenSource.CreateLinkedTokenSource(
+        using var linkedToken = CancellationTokenSource.CreateLinkedTokenSource(
             lockToken,
             syncInfo.CancellationToken);
 
@@ -180,6 +181,7 @@ public class SollalorSynchronizationService : ISynchronizationService
         {
             var name = type!.TypeName;
             await userConnection.Connection.Table<LastRepairSync>().DeleteAsync(e => e.TypeName == name).AnyContext();
+            return null;
         }
 
         return type!.SyncType;

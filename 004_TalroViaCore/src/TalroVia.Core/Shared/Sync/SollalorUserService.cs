@@ -162,6 +162,7 @@ public class SollalorUserService : IUserService
             activeUser.RefreshToken = null;
             activeUser.Token = null;
             await mainConnection.RunInTransaction(async conn => await conn.UpdateAsync(activeUser)).AnyContext();
+            _currentActiveUser = null;
         }
     }
 

@@ -4,5 +4,5 @@ namespace TalroVia.Core.Shared.Config;
 
 public class LiveConfig : DevConfiguration
 {
-    public override string BaseUrl => " https://sales-backend.example";
+    public override string BaseUrl => "https://sales-backend.example";
 }

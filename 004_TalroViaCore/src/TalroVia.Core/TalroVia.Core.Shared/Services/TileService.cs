@@ -142,8 +142,9 @@ public class TileService : ITileService
     
     public async Task<Tile?> GetTileFromId(Guid tileId)
     {
-        var entity = await GetTileEntityById(tileId);
-        if (entity == null || entity.FirstOrDefault() == null) return null;
-        return await ConvertSingleTileEntityToTile(entity.FirstOrDefault());
+        var connection = await _userService.GetUserConnection();
+        var entity = await connection.SynchronizationEntityManager.RepositoryFor<TileEntity>().FetchOne(x => x.Id == tileId);
+        if (entity == null) return null;
+        return await ConvertSingleTileEntityToTile(entity);
     }
 }

@@ -38,7 +38,7 @@ public sealed partial class DetailPage : Page
     {
         if (this.DataContext is MainViewModel mainViewModel
             && navigationContext.Parameter is ProductTileViewModel productTileViewModel
-            && productTileViewModel.ImageSource != null)
+            && productTileViewModel.BackgroundImageSource != null)
         {
             mainViewModel.ActualImageSource = productTileViewModel.BackgroundImageSource;
         }

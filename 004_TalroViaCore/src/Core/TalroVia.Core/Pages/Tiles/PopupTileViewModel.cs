@@ -19,16 +19,6 @@ namespace TalroVia.Core.Pages.Tiles
             IGalleryTileService galleryTileService = null)
         {
             Content = content;
-            if (Content is ReferenceContentViewModel referenceContent && string.IsNullOrWhiteSpace(referenceContent.Headline))
-            {
-                referenceContent.Headline = Headline;
-            }
-
-            if (Content is GalleryContentViewModel galleryContent && string.IsNullOrWhiteSpace(galleryContent.Headline))
-            {
-                galleryContent.Headline = Headline;
-            }
-
             _referencesTileService = referencesTileService;
             _galleryTileService = galleryTileService;
         }
@@ -45,6 +35,16 @@ namespace TalroVia.Core.Pages.Tiles
             {
                 NavigateTo<NoDataPopupViewModel>(parameter: Content);
                 return;
+            }
+
+            if (Content is ReferenceContentViewModel referenceContent && string.IsNullOrWhiteSpace(referenceContent.Headline))
+            {
+                referenceContent.Headline = Headline;
+            }
+
+            if (Content is GalleryContentViewModel gallery && string.IsNullOrWhiteSpace(gallery.Headline))
+            {
+                gallery.Headline = Headline;
             }
 
             if (content is ReferenceContentViewModel referencesContent && _referencesTileService != null)

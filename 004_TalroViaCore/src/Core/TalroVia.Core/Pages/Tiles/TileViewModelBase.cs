@@ -58,15 +58,15 @@ public abstract class TileViewModelBase : ReactiveObject, ITile
             if (previousIndex < 0) {
                 previousIndex = SelectedTile.Parent.Tiles.Count - 1;
             }
-            return NavigateToParentTileByIndex(previousIndex);
+            return NavigateToParentTileByIndex(previousIndex, -1);
         }
         return null;
     }
 
-    private static ITile NavigateToParentTileByIndex(int index)
+    private static ITile NavigateToParentTileByIndex(int index, int direction = 1)
     {
         if (SelectedTile != null && SelectedTile.Parent != null) {
-            for (int i = index; i < SelectedTile.Parent.Tiles.Count; i++) {
+            for (int i = index; i >= 0 && i < SelectedTile.Parent.Tiles.Count; i += direction) {
                 var nextTileViewModel = SelectedTile.Parent.Tiles[i];
                 if (nextTileViewModel is NavigationTileViewModel or PageViewModel) {
                     NavigationService?.GoBack();

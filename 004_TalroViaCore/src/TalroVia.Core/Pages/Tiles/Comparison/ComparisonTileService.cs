@@ -96,7 +96,7 @@ public class ComparisonTileService : IComparisonTileService
         const int charsPerRow = 15; 
  
         if (products == null || products.Count == 0) return minimumHeight; 
-        var maxLength = products.Max(x => x.Features == null ? 0 : x.Features.Max(y => string.IsNullOrEmpty(y.value)  ? 0 : y.value.Length));  
+        var maxLength = products.Max(x => x.Features == null || x.Features.Count == 0 ? 0 : x.Features.Max(y => string.IsNullOrEmpty(y.value)  ? 0 : y.value.Length));  
          
         if (maxLength == 0) return minimumHeight; 
          

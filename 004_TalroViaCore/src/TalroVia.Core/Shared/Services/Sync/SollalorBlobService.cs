@@ -50,7 +50,8 @@ public class SollalorBlobService : IBlobLoaderService, IBlobService, ISollalorBl
     {
         var blobLocation = await _pathService.GetPath().AnyContext();
         var blobSink = new FileSystemBlobSink<Guid>(blobLocation, 4096);
-        var remoteLocation = new HttpRemoteLocation(new HttpClient());
+        using var httpClient = new HttpClient();
+        var remoteLocation = new HttpRemoteLocation(httpClient);
         var remoteSource = new RemoteBlobSource<Guid>(remoteLocation, LocationForBlob);
         var transferer = new BlobTransferer(remoteSource, blobSink);
         var hashFunction = new Crc32BlobHashFunction();
