@@ -83,7 +83,8 @@ namespace Prinonor.ContentModel.Threading
             CancellationTokenSource cancellationSource;
             lock (_lock)
             {
-                _state = State.Initial;
+                // a dispatch loop still running ends itself and returns to Initial; a Schedule() before that reschedules it
+                _state = _state == State.Initial ? State.Initial : State.Running;
                 cancellationSource = _cancellationTokenSource;
                 _cancellationTokenSource = null;
             }
@@ -109,7 +110,7 @@ namespace Prinonor.ContentModel.Threading
                     shouldReScheduleCore = ConsiderReSchedule();
                     completion.TrySetResult(true);
                 }
-                catch (TaskCanceledException ct)
+                catch (OperationCanceledException ct)
                 {
                     if (ct.CancellationToken != cancellationToken)
                     {
@@ -120,9 +121,12 @@ namespace Prinonor.ContentModel.Threading
 
                     lock (_lock)
                     {
+                        if (_state == State.ReScheduled) _state = State.WaitingForExecution;
                         if (_state != State.WaitingForExecution)
                         {
+                            _state = State.Initial;
                             shouldReScheduleCore = false;
+                            completion.TrySetCanceled();
                             continue;
                         }
                         
@@ -141,7 +145,8 @@ namespace Prinonor.ContentModel.Threading
                 {
                     lock (_lock)
                     {
-                        completion = _completionSource = new TaskCompletionSource<bool>();
+                        // a run rescheduled while waiting keeps its completion for the run that follows
+                        if (completion.Task.IsCompleted) completion = _completionSource = new TaskCompletionSource<bool>();
                     }
                 }
             } while (shouldReScheduleCore);

@@ -106,6 +106,9 @@ namespace Prinonor.ContentModel.Threading
 
         private void OnRunnerCompleted(Task completedTask, Task<TResult> scheduledTask, TaskCompletionSource<TResult> completionSource)
         {
+            // cleared first: a continuation of the completion may start the next run right away
+            _runningTask = null;
+
             if (completedTask.IsCanceled || _runnerCancellationTokenSource?.IsCancellationRequested == true)
             {
                 completionSource.TrySetCanceled();
@@ -118,8 +121,6 @@ namespace Prinonor.ContentModel.Threading
             {
                 completionSource.TrySetResult(scheduledTask.Result);
             }
-
-            _runningTask = null;
         }
 
         public void Dispose()

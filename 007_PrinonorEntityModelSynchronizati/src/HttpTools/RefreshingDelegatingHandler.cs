@@ -60,7 +60,7 @@ namespace Prinonor.EntityModel.Synchronization.HttpTools
                 _dataProvider.Authenticate(request, authentication);
             }
             
-            var send = base.SendAsync(request, cancellationToken);
+            Func<Task<HttpResponseMessage>> send = () => base.SendAsync(request, cancellationToken);
             return send.WithAsyncPolicy(_policy);
         }
 
@@ -97,7 +97,7 @@ namespace Prinonor.EntityModel.Synchronization.HttpTools
             try
             {
                 var url = await _dataProvider.GetRefreshUrl().AnyContext();
-                refreshedAuthentication = await _refreshStrategy.Authenticate(url, authentication, cancellationToken).WithAsyncPolicy(_policy).AnyContext();
+                refreshedAuthentication = await PolicyExtensions.WithAsyncPolicy(() => _refreshStrategy.Authenticate(url, authentication, cancellationToken), _policy).AnyContext();
             }
             catch (Exception ex)
             {

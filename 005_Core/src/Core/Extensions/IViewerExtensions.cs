@@ -9,7 +9,7 @@ namespace Prinonor.MediaViewer.Core.Extensions
     {
         public static Task ShowItemAttachment(this IViewer viewer, IItemAttachment attachment)
         {
-            return viewer?.ShowBlob(attachment?.Blob, attachment?.Name);
+            return viewer?.ShowBlob(attachment?.Blob, attachment?.Name) ?? Task.CompletedTask;
         }
 
         public static Task<Thumbnail> GenerateThumbnail(this IViewer viewer, IItemAttachment attachment, Size size)

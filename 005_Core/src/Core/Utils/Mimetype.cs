@@ -83,7 +83,15 @@ namespace Prinonor.MediaViewer.Core.Utils
 
         public static bool TryParse(string input, out Mimetype mediaType)
         {
-            ParseInner(input, out mediaType);
+            try
+            {
+                ParseInner(input, out mediaType);
+            }
+            catch (ArgumentException)
+            {
+                mediaType = null;
+                return false;
+            }
 
             return true;
         }
@@ -94,9 +102,9 @@ namespace Prinonor.MediaViewer.Core.Utils
             {
                 if (IsAnySubType || type.IsAnySubType || SubType.Equals(type.SubType))
                 {
-                    if (IsAnySubType || Suffix == type.Suffix)
+                    if (IsAnySubType || type.IsAnySubType || Suffix == type.Suffix)
                     {
-                        return IsAnySubType || DictionariesEqual(Parameters, type.Parameters);
+                        return IsAnySubType || type.IsAnySubType || DictionariesEqual(Parameters, type.Parameters);
                     }
                 }
             }
@@ -163,7 +171,7 @@ namespace Prinonor.MediaViewer.Core.Utils
             ind = subAndSuffixAndParameters.IndexOf(SuffixSeparator);
             int indParameters = subAndSuffixAndParameters.IndexOf(ParametersSeparator);
 
-            if (ind != -1)
+            if (ind != -1 && (indParameters == -1 || ind < indParameters))
             {
                 subAndSuffix = subAndSuffixAndParameters.Substring(0, ind);
 

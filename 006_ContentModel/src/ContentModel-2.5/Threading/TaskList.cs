@@ -42,7 +42,9 @@ namespace Prinonor.ContentModel.Threading
             for (var i = 0; i < totalSteps; i++)
             {
                 var param = parameter[i];
-                await workCollection.EnqueueAsync(new Work(i, param, outValues), ct).ConfigureAwait(false);
+                var enqueued = workCollection.EnqueueAsync(new Work(i, param, outValues), ct);
+                // all workers have ended (failed): nobody takes the work any more
+                if (await Task.WhenAny(enqueued, workerTasks).ConfigureAwait(false) != enqueued) break;
 
                 if (ct.IsCancellationRequested) break;
             }

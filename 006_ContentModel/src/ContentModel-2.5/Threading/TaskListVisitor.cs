@@ -46,7 +46,9 @@ namespace Prinonor.ContentModel.Threading
 
             foreach (var listElement in enumerable.Elements)
             {
-                await workCollection.EnqueueAsync(listElement, ct).AnyContext();
+                var enqueued = workCollection.EnqueueAsync(listElement, ct);
+                // all workers have ended (failed): nobody takes the work any more
+                if (await Task.WhenAny(enqueued, workerTasks).AnyContext() != enqueued) break;
                 if (ct.IsCancellationRequested) break;
             }
 

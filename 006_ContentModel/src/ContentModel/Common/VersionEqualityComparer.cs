@@ -7,6 +7,7 @@ namespace Prinonor.ContentModel
     {
         public bool Equals(IVersioned<T> x, IVersioned<T> y)
         {
+            if (x == null || y == null) return ReferenceEquals(x, y);
             var vx = x.Version;
             var vy = y.Version;
             return object.Equals(vx, vy);
@@ -23,7 +24,7 @@ namespace Prinonor.ContentModel
             var versionedY = y as IVersioned<T>;
             if (versionedX == null || versionedY == null)
             {
-                return false;
+                return object.Equals(x, y);
             }
             
             return Equals(versionedX, versionedY);

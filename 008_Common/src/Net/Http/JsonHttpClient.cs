@@ -16,7 +16,7 @@ namespace Prinonor.Common.Net.Http
         public JsonHttpClient(JsonSerializer serializer = null, HttpClient client = null)
         {
             Serializer = serializer ?? new JsonSerializer { NullValueHandling = NullValueHandling.Ignore, Formatting = Formatting.None };
-            Client = client;
+            Client = client ?? new HttpClient();
         }
 
         public Task<Stream> Get(string uri) { return Get(uri, CancellationToken.None); }

@@ -80,7 +80,7 @@ namespace Prinonor.Common.Net.Http
             if(request.Content != null)
             {
                 stringContent = await request.Content.ReadAsStringAsync().ConfigureAwait(false);
-                contentCopy = new StringContent(stringContent);
+                contentCopy = new ByteArrayContent(await request.Content.ReadAsByteArrayAsync().ConfigureAwait(false));
                 CopyHeaders(request.Content.Headers, contentCopy.Headers);
             }
 
@@ -113,7 +113,7 @@ namespace Prinonor.Common.Net.Http
         private async Task<Tuple<HttpResponseMessage, string>> CopyResponse(HttpResponseMessage response, CancellationToken cancellationToken)
         {
             var stringContent = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-            var contentCopy = new StringContent(stringContent);
+            var contentCopy = new ByteArrayContent(await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false));
             CopyHeaders(response.Content.Headers, contentCopy.Headers);
 
             var responseCopy = new HttpResponseMessage(response.StatusCode)

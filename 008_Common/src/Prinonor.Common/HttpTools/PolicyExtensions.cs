@@ -1,3 +1,4 @@
+using System;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Prinonor.Common.HttpTools;
@@ -7,14 +8,14 @@ namespace Prinonor.Common.HttpTools
 {
     public static class PolicyExtensions
     {
-        public static Task<T> WithAsyncPolicy<T>(this Task<T> task, AsyncPolicy p)
+        public static Task<T> WithAsyncPolicy<T>(this Func<Task<T>> task, AsyncPolicy p)
         {
-            return p.ExecuteAsync(() => task);
+            return p.ExecuteAsync(task);
         }
 
-        public static Task WithAsyncPolicy(this Task task, AsyncPolicy p)
+        public static Task WithAsyncPolicy(this Func<Task> task, AsyncPolicy p)
         {
-            return p.ExecuteAsync(() => task);
+            return p.ExecuteAsync(task);
         }
     }
 }

@@ -56,7 +56,7 @@ namespace Prinonor.ContentModel.Querying.Linq
 				}
 				else
 				{
-					Reflection.EnsureImplementsComparable(property);
+					Reflection.EnsureImplementsComparable(Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType);
 					passesTest = CompareValues(propertyValue, filter.Value);
 				}
 
@@ -65,7 +65,7 @@ namespace Prinonor.ContentModel.Querying.Linq
 					passesTest = !passesTest;
 				}
 
-				var testResult = TestResult(passesTest, predicate.FilterCombining, i + 1 >= filters.Count);
+				var testResult = TestResult(passesTest, predicate.FilterCombining, i + 1 >= filters.Count && predicate.SubPredicates.Count == 0);
 				if (testResult != null) return testResult;
 			}
 

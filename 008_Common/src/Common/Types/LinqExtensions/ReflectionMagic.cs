@@ -131,10 +131,10 @@ namespace Prinonor.Common.Types
             SimpleContracts.RequiresNotNull(generic, nameof(generic));
             SimpleContracts.Requires(generic.GetTypeInfo().IsGenericTypeDefinition, "Value given for generic isn't a generic type definition.");
 
-            if (interest.IsConstructedGenericType)
+            if (interest.IsConstructedGenericType && interest.GetGenericTypeDefinition() == generic)
             {
                 constructedBase = interest;
-                return interest.GetGenericTypeDefinition() == generic;
+                return true;
             }
 
             for (var baseType = interest.GetTypeInfo().BaseType;
