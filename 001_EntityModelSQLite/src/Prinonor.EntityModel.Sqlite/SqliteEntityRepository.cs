@@ -217,6 +217,7 @@ namespace Prinonor.EntityModel.SQLite
 
         public async Task<IList<TEntity>> Fetch(Expression<Func<TEntity, bool>> predicate, int limit, int offset,
             CancellationToken cancellationToken) {
+            cancellationToken.ThrowIfCancellationRequested();
             return await AsyncTableQuery.Where(predicate).Take(limit).Skip(offset).ToListAsync().ConfigureAwait(continueOnCapturedContext: false);
         }
 

@@ -37,6 +37,7 @@ namespace Prinonor.EntityModel.Synchronization.HttpTools
 
         private void OnRefreshedAuthentication(IAuthentication auth)
         {
+            _authentication = auth;
         }
 
         public Task<string> GetRefreshUrl() => Task.FromResult(RefreshURL);

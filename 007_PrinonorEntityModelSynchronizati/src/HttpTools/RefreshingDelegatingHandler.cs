@@ -48,6 +48,7 @@ namespace Prinonor.EntityModel.Synchronization.HttpTools
             }
 
             auth = await RefreshTokenIfExpired(cancellationToken, forceTokenRefresh: false).AnyContext();
+            response.Dispose();
             response = await ExecuteSend(request, auth, cancellationToken).AnyContext();
 
             return response;

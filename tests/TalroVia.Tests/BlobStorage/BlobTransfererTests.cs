@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using System.Threading.Tasks;
 using Prinonor.BlobStorage.Extensions;
 using Prinonor.BlobStorage.Models;
@@ -35,6 +36,20 @@ namespace TalroVia.Tests.BlobStorage
             {
                 Assert.Equal("content " + blob.Id, File.ReadAllText(Path.Combine(sink, blob.Id.ToString())));
             }
+        }
+
+        [Fact]
+        public async Task ASyncStoppedWhileCheckingKeepsTheExpectedFiles()
+        {
+            var folder = Directory.CreateTempSubdirectory().FullName;
+            var blob = new Blob();
+            File.WriteAllText(Path.Combine(folder, blob.Id.ToString()), "content");
+            var synchronizer = new FileSystemBlobSynchronizer<Guid>(folder, null, null);
+
+            await Assert.ThrowsAsync<AggregateException>(() => synchronizer.Run(
+                new FileSystemBlobSynchronizer<Guid>.Parameter(new[] {blob}), new CancellationToken(true)));
+
+            Assert.True(File.Exists(Path.Combine(folder, blob.Id.ToString())));
         }
     }
 }

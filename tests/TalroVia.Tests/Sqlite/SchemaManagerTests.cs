@@ -30,6 +30,38 @@ namespace TalroVia.Tests.Sqlite
             Assert.Equal("kept", (await connection.Table<Migrations.Note>().FirstAsync()).Text);
             Assert.Equal(1, await connection.Table<Migrations.Tag>().CountAsync());
         }
+
+        [Fact]
+        public async Task ARecreatedSchemaRecordsItsVersion()
+        {
+            var connection = TempDatabase.Open();
+            var manager = new SchemaManager(new[] {typeof(Migrations.Note)}, targetSchemaVersion: 2);
+
+            await manager.Recreate(connection);
+
+            Assert.Equal(2, await manager.GetDatabaseSchemaVersion(connection));
+        }
+
+        private class Folder : Prinonor.Common.Sqlite.Configurations.IDatabaseConfiguration
+        {
+            public string DatabaseBasePath { get; } = System.IO.Directory.CreateTempSubdirectory().FullName;
+
+            public string DatabaseFilename(string connectionLabel) => connectionLabel + ".db";
+        }
+
+        [Fact]
+        public async Task AConnectionIsSetUpWithTheServiceSettings()
+        {
+            var folder = new Folder();
+            var service = new Prinonor.Common.Sqlite.Services.DatabaseConnectionService(folder) {StoreDateTimeAsTicks = false};
+            var connection = service.SetupConnection();
+            await connection.ExecuteAsync("create table stamp (at datetime)");
+            await connection.ExecuteAsync("insert into stamp values (?)", new DateTime(2026, 12, 11));
+
+            Assert.Equal("text", await connection.ExecuteScalarAsync<string>("select typeof(at) from stamp"));
+            var readOnly = new Prinonor.Common.Sqlite.Services.DatabaseConnectionService(folder) {OpenFlags = SQLiteOpenFlags.ReadOnly};
+            Assert.ThrowsAny<SQLiteException>(() => readOnly.SetupConnection("missing"));
+        }
     }
 
     namespace Migrations

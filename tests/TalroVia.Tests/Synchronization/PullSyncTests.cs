@@ -97,6 +97,30 @@ namespace TalroVia.Tests.Synchronization
             Assert.Equal(new[] {"apple", "green pear"}, fruits.Select(f => f.Name));
         }
 
+        private class FailingHandler : IEntityFetchedHandler<Fruit, Guid, long>
+        {
+            public void UpdateCount(int current, int total)
+            {
+            }
+
+            public Task EntityFetched(Fruit newEntity, System.Threading.CancellationToken cancellationToken) => throw new FormatException();
+
+            public Task EntitiesFetched(System.Collections.Generic.IEnumerable<Fruit> newEntities, System.Threading.CancellationToken cancellationToken) =>
+                throw new FormatException();
+        }
+
+        [Fact]
+        public async Task AHandlerFailingOnAPageEndsTheFetchWithItsErrorWhileMorePagesFollow()
+        {
+            using var server = new ContentServer(pageSize: 1);
+            server.Write("api/fruits", Enumerable.Range(1, 6).Select(i => Row(Guid.NewGuid(), i, "fruit " + i)));
+            var adapter = new RemoteAdapter<Fruit, Guid>(
+                new Prinonor.Common.Net.Http.JsonHttpClient(client: new System.Net.Http.HttpClient {BaseAddress = new Uri(server.BaseUrl)}), "api/fruits");
+
+            await Assert.ThrowsAsync<FormatException>(() =>
+                adapter.FetchAllEntities(new FailingHandler(), default).WaitAsync(TimeSpan.FromSeconds(30)));
+        }
+
         [Fact]
         public async Task AnEndpointAnsweringWithAnErrorIsRecordedInTheSyncParameter()
         {

@@ -1,3 +1,4 @@
+using Prinonor.Common.Extensions;
 using Prinonor.EntityModel.Synchronization.HttpTools;
 using Prinonor.EntityModel.Synchronization.Models.Login;
 using Prinonor.EntityModel.Synchronization.Services.User;
@@ -30,7 +31,7 @@ namespace Prinonor.EntityModel.Synchronization.Auth
         private void OnRefresh(IAuthentication obj)
         {
             _refreshingDataProvider.SetAuthentication(obj);
-            _userService.SetCurrentUser(obj);
+            _userService.SetCurrentUser(obj).FireAndForget();
         }
     }
 }

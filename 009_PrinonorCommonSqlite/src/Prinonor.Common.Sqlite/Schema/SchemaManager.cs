@@ -91,6 +91,7 @@ namespace Prinonor.Common.Sqlite.Schema
         {
             await Drop(connection).AnyContext();
             await Create(connection).AnyContext();
+            await SetDatabaseSchemaVersion(connection, TargetSchemaVersion).AnyContext();
         }
 
         public async Task Update(SQLiteAsyncConnectionExt connection)

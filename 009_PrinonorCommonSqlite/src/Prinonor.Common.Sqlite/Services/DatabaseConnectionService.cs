@@ -195,7 +195,8 @@ namespace Prinonor.Common.Sqlite.Services
         {
             var connection = new SQLiteAsyncConnectionExt(new SQLiteConnectionWithLock(new SQLiteConnectionString(
                 databasePath
-                , true
+                , OpenFlags
+                , StoreDateTimeAsTicks
                 , null)
                 ));
 

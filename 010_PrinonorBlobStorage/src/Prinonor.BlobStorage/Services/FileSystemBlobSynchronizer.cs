@@ -64,6 +64,8 @@ namespace Prinonor.BlobStorage.Services
             catch (Exception exception)
             {
                 allExceptions.Add(exception);
+                // the check stopped early: the local files left unchecked may still be expected
+                allLocalBlobs.Clear();
             }
 
             // Layer 2: Download blobs and verify their integrity

@@ -29,13 +29,14 @@ namespace Prinonor.BlobStorage.Services
             {
                 throw new ApiException(saveResponseMessage);
             }
+            saveResponseMessage.Dispose();
         }
 
         /// <inheritdoc />
         public async Task StoreFromSource(IBlob<TKey> blob, IBlobSource<TKey> blobSource, CancellationToken ct = default)
         {
             _remote.ToString();
-            Stream blobStream = await blobSource.LoadAsStream(blob);
+            using Stream blobStream = await blobSource.LoadAsStream(blob);
             await StoreFromStream(blob, blobStream, ct);
         }
     }

@@ -69,12 +69,12 @@ namespace Prinonor.EntityModel.Synchronization.EntityManagement
         public Task<bool> Delete(T synchronizable, CancellationToken token = new CancellationToken())
         {
             // Special care when status is inserted; Since the entity doesn't really exist for the remote, we just delete it
-            if (synchronizable.SyncStatus == _insertStatus.Identifier) return Repository.Delete(synchronizable);
+            if (synchronizable.SyncStatus == _insertStatus.Identifier) return Repository.Delete(synchronizable, token);
             var transitionResult = _constraints.TryTransitionToStatus(synchronizable, _deleteStatus);
             switch (transitionResult)
             {
                 case SyncStatusTransition.Changed:
-                    return Repository.Update(synchronizable);
+                    return Repository.Update(synchronizable, token);
                 case SyncStatusTransition.Invalid:
                     return Task.FromResult(false);
                 case SyncStatusTransition.NoChange:
@@ -125,7 +125,7 @@ namespace Prinonor.EntityModel.Synchronization.EntityManagement
             switch (transitionResult)
             {
                 case SyncStatusTransition.Changed:
-                    return Repository.Update(synchronizable);
+                    return Repository.Update(synchronizable, token);
                 case SyncStatusTransition.Invalid:
                     return Task.FromResult(false);
                 case SyncStatusTransition.NoChange:

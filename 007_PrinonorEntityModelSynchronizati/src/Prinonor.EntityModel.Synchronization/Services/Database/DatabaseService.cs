@@ -118,15 +118,15 @@ namespace Prinonor.EntityModel.Synchronization.Services.Database
             var sqliteConnection = new SQLiteConnectionWithLock(connectionString);
             var asyncUserConnection = new SQLiteAsyncConnectionExt(sqliteConnection);
 
-            await asyncUserConnection.SetPragmas(DBPragmas.Pragmas).AnyContext();
-
             try
             {
+                await asyncUserConnection.SetPragmas(DBPragmas.Pragmas).AnyContext();
                 await _appSchemaManager.UserManager.Update(asyncUserConnection).AnyContext();
             }
             catch (Exception e)
             {
-                Log.Error("Could Setup UserConnection", e);
+                Log.Error(e, "Could Setup UserConnection");
+                sqliteConnection.Close();
                 throw;
             }
 

@@ -8,7 +8,7 @@ namespace Prinonor.EntityModel.Synchronization.Services.Database
     public class SqlViewManager
     {
         private readonly SQLiteAsyncConnectionExt _connection;
-        private readonly ISet<ISqliteView> _createdViews = new HashSet<ISqliteView>();
+        private readonly IDictionary<ISqliteView, Task> _createdViews = new Dictionary<ISqliteView, Task>();
 
         public SqlViewManager(SQLiteAsyncConnectionExt connection)
         {
@@ -19,11 +19,11 @@ namespace Prinonor.EntityModel.Synchronization.Services.Database
         {
             lock (_createdViews)
             {
-                if (_createdViews.Add(view))
-                    return view.Create(_connection);
+                // a creation still running is awaited by every caller, a failed one is tried again
+                if (!_createdViews.TryGetValue(view, out var creation) || creation.IsFaulted || creation.IsCanceled)
+                    _createdViews[view] = creation = view.Create(_connection);
+                return creation;
             }
-
-            return Task.CompletedTask;
         }
     }
 }

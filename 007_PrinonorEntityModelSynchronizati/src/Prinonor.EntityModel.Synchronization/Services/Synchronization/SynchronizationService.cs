@@ -123,7 +123,7 @@ namespace Prinonor.EntityModel.Synchronization.Services.Synchronization
                 null);
 
             var sync = _syncChainBuilder.BuildSynchronizationSteps(settings, context, dbConnection, repairSyncType);
-            var syncParameter = BuildSyncParameter(settings, dbConnection, repairSyncType);
+            var syncParameter = BuildSyncParameter(settings, dbConnection, repairSyncType, settings.SyncDirection);
 
             var syncInfo = new SynchronizationInfo(syncParameter, settings);
 
@@ -155,6 +155,7 @@ namespace Prinonor.EntityModel.Synchronization.Services.Synchronization
             {
                 var name = entityToCheck.TypeName;
                 await userConnection.Connection.Table<LastRepairSync>().DeleteAsync(e => e.TypeName == name).AnyContext();
+                return null;
             }
 
             return entityToCheck.SyncType;

@@ -20,7 +20,7 @@ namespace Prinonor.EntityModel.Synchronization.Services.BlobServices
 
         private byte[] CreateHash(string file)
         {
-            using (var fs = new FileStream(file, FileMode.Open))
+            using (var fs = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 HashAlgorithm algorithm = new Crc32Algorithm();
                 var hashBytes = algorithm.ComputeHash(fs);

@@ -71,7 +71,9 @@ namespace Prinonor.EntityModel.Synchronization.Services.Synchronization
                     page.MakeUrlsHttps();
                     version = Math.Max(FindVersion(page), version);
 
-                    await queue.EnqueueAsync(page, cancellationToken).AnyContext();
+                    var enqueued = queue.EnqueueAsync(page, cancellationToken);
+                    // the consumer has ended (failed): nobody takes the pages any more
+                    if (await Task.WhenAny(enqueued, fetchedHandlerTask).AnyContext() != enqueued) break;
 
                     if (string.IsNullOrWhiteSpace(page.NextPageUrl) || cancellationToken.IsCancellationRequested)
                     {

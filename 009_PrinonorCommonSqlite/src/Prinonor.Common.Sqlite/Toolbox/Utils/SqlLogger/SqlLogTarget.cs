@@ -57,7 +57,7 @@ namespace Prinonor.Common.Sqlite.Utils.SqlLogger
 
 		private static bool IsLogMethod(LogEntry entry)
 		{
-			return entry.Caller == nameof(LogAsync) && entry.Path.EndsWith(nameof(SqlLogTarget) + ".cs");
+			return (entry.Caller == nameof(LogAsync) || entry.Caller == nameof(LimitQueueSize)) && entry.Path.EndsWith(nameof(SqlLogTarget) + ".cs");
 		}
 
 		private async Task DoLog(LogEntry entry)
