@@ -24,6 +24,7 @@ namespace Prinonor.MvvmCross.Plugins.Localisation
         public event ResourcesChangedEventHandler ResourcesChanged;
 
         private bool _hasBoundToEvent;
+        private IResourcesChanged _boundBuilder;
 
         /// <summary>
         /// Initialises a new instance of the <see cref="EventedLanguageBinder"/> class.
@@ -63,6 +64,7 @@ namespace Prinonor.MvvmCross.Plugins.Localisation
                 if (Mvx.TryResolve<IMvxTextProviderBuilder>(out var textProviderBuilder) && textProviderBuilder is IResourcesChanged obj)
                 {
                     obj.ResourcesChanged += TextProviderResourcesChanged;
+                    _boundBuilder = obj;
                 }
                 return base.TextProvider;
             }
@@ -78,10 +80,11 @@ namespace Prinonor.MvvmCross.Plugins.Localisation
         /// </summary>
         public void Dispose()
         {
-            if (_hasBoundToEvent && Mvx.TryResolve<IMvxTextProviderBuilder>(out var textProviderBuilder) && textProviderBuilder is IResourcesChanged obj)
+            if (_boundBuilder != null)
             {
-                obj.ResourcesChanged -= TextProviderResourcesChanged;
+                _boundBuilder.ResourcesChanged -= TextProviderResourcesChanged;
             }
+            _boundBuilder = null;
             _hasBoundToEvent = false;
         }
     }

@@ -61,8 +61,7 @@ namespace Prinonor.EntityModel.Synchronization.HttpTools
                 _dataProvider.Authenticate(request, authentication);
             }
             
-            Func<Task<HttpResponseMessage>> send = () => base.SendAsync(request, cancellationToken);
-            return send.WithAsyncPolicy(_policy);
+            return PolicyExtensions.WithAsyncPolicy(() => base.SendAsync(request, cancellationToken), _policy);
         }
 
         public async Task<IAuthentication> RefreshTokenIfExpired(CancellationToken cancellationToken = default, bool forceTokenRefresh = false)
