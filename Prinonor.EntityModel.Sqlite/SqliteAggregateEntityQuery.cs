@@ -10,7 +10,7 @@ using Prinonor.EntityModel.Sqlite.Queries;
 using SQLite;
 using TableMapping = SQLite.TableMapping;
 
-namespace Prinonor.EntityModel.SQLite
+namespace Prinonor.EntityModel.Sqlite
 {
     public class SqliteAggregateEntityQuery<TInterface> : IEntityAggregateQuery<TInterface>, IEntityAggregateQuery
         where TInterface : class

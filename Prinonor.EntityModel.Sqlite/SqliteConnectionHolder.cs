@@ -1,9 +1,10 @@
 using Prinonor.Common;
 using Prinonor.Common.Sqlite;
 using Prinonor.Common.Sqlite.Database;
+using Prinonor.Common.Sqlite.Services;
 using SQLite;
 
-namespace Prinonor.EntityModel.SQLite {
+namespace Prinonor.EntityModel.Sqlite {
     public abstract class SqliteConnectionHolder {
         private readonly IDatabaseProvider _databaseProvider;
         private readonly string _connectionLabel;
@@ -25,7 +26,7 @@ namespace Prinonor.EntityModel.SQLite {
             get { return Connection.SynchronousConnection; }
         }
         
-        internal SqliteConnectionHolder(IDatabaseProvider databaseProvider, string connectionLabel = "MAIN") {
+        internal SqliteConnectionHolder(IDatabaseProvider databaseProvider, string connectionLabel = DatabaseConnectionService.MainConnectionLabel) {
             SimpleContracts.RequiresNotNull(databaseProvider, "databaseProvider");
             SimpleContracts.RequiresNotNull(connectionLabel, "connectionLabel");
             _databaseProvider = databaseProvider;

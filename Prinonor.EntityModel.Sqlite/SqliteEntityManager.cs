@@ -1,6 +1,7 @@
 using Prinonor.EntityModel.Implementations;
 using Prinonor.Common.Sqlite;
 using Prinonor.Common.Sqlite.Database;
+using Prinonor.Common.Sqlite.Services;
 using Prinonor.EntityModel.Sqlite.Transactional;
 
 namespace Prinonor.EntityModel.Sqlite
@@ -10,7 +11,7 @@ namespace Prinonor.EntityModel.Sqlite
 	/// </summary>
 	public class SqliteEntityManager : EntityManager
 	{
-		public SqliteEntityManager(IDatabaseProvider databaseProvider, string connectionLabel = "MAIN") 
+		public SqliteEntityManager(IDatabaseProvider databaseProvider, string connectionLabel = DatabaseConnectionService.MainConnectionLabel) 
 			: base(new SqliteTransactionable(databaseProvider, connectionLabel))
 		{
 		}

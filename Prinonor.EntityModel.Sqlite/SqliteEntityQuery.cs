@@ -7,9 +7,9 @@ using Prinonor.Common;
 using Prinonor.Common.Extensions;
 using Prinonor.ContentModel;
 using Prinonor.EntityModel.Generics;
-using Prinonor.EntityModel.SQLite.Queries;
+using Prinonor.EntityModel.Sqlite.Queries;
 
-namespace Prinonor.EntityModel.SQLite {
+namespace Prinonor.EntityModel.Sqlite {
     /// <summary>
     /// Implements <see cref="IEntityQuery{TInterface}"/> to provide a query to a sqlite backed entity store.
     /// </summary>

@@ -10,17 +10,17 @@ using Prinonor.Common.Debugging;
 using Prinonor.Common.Extensions;
 using Prinonor.Common.Sqlite;
 using Prinonor.Common.Sqlite.Database;
+using Prinonor.Common.Sqlite.Services;
 using Prinonor.EntityModel.Generics;
 using Prinonor.EntityModel.Sqlite.Exceptions;
 using Prinonor.EntityModel.Sqlite.Queries;
-using Prinonor.EntityModel.SQLite.Queries;
 using Nito.AsyncEx;
 using SQLite;
 using SQLiteException = SQLite.SQLiteException;
 using SQLite3 = SQLite.SQLite3;
 using TableMapping = SQLite.TableMapping;
 
-namespace Prinonor.EntityModel.SQLite
+namespace Prinonor.EntityModel.Sqlite
 {
     public class SqliteEntityRepository<TEntity> : SqliteConnectionHolder,
         IEntityRepository<TEntity>, IEntityRepository
@@ -32,8 +32,7 @@ namespace Prinonor.EntityModel.SQLite
         private TableQueryExt<TEntity> TableQuery {
             get {
                 TableMapping mapping = Connection.GetMapping<TEntity>();
-                var tableQuery = new TableQueryExt<TEntity>(Connection.SynchronousConnection, mapping);
-                return tableQuery;
+                return new TableQueryExt<TEntity>(Connection.SynchronousConnection, mapping);
             }
         }
 
@@ -42,7 +41,7 @@ namespace Prinonor.EntityModel.SQLite
             get { return new AsyncTableQueryExt<TEntity>(TableQuery); }
         }
 
-        public SqliteEntityRepository(IDatabaseProvider databaseProvider, string connectionLabel = "MAIN") : base(databaseProvider, connectionLabel) {}
+        public SqliteEntityRepository(IDatabaseProvider databaseProvider, string connectionLabel = DatabaseConnectionService.MainConnectionLabel) : base(databaseProvider, connectionLabel) {}
 
         public SqliteEntityRepository(SQLiteAsyncConnectionExt connection) : base(connection) {}
 
@@ -135,8 +134,7 @@ namespace Prinonor.EntityModel.SQLite
         }
 
         public async Task<bool> Update(object entity, CancellationToken cancellationToken) {
-            var updated = await Update(new[] {entity}, cancellationToken).AnyContext();
-            return (updated).Count == 1;
+            return (await Update(new[] {entity}, cancellationToken).AnyContext()).Count == 1;
         }
 
         public async Task<IList> Update(IEnumerable entities, CancellationToken cancellationToken) {
@@ -230,7 +228,7 @@ namespace Prinonor.EntityModel.SQLite
         }
 
         public async Task<TEntity> FetchOne(Expression<Func<TEntity, bool>> predicate, CancellationToken cancellationToken) {
-            return (await Fetch(predicate, 1, cancellationToken).ConfigureAwait(continueOnCapturedContext: false)).FirstOrDefault(); ;
+            return (await Fetch(predicate, 1, cancellationToken).ConfigureAwait(continueOnCapturedContext: false)).FirstOrDefault();
         }
 
         #endregion

@@ -3,9 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
-using Prinonor.EntityModel.Sqlite.Queries;
 
-namespace Prinonor.EntityModel.SQLite.Queries
+namespace Prinonor.EntityModel.Sqlite.Queries
 {
 	/// <summary>
 	///  Quick and dirty, replacement for the build in AsyncTableQuery. <br/>

@@ -1,15 +1,15 @@
 using System.Threading;
 using System.Threading.Tasks;
-using Prinonor.EntityModel.SQLite;
 using Prinonor.EntityModel.Transactional;
 using Prinonor.Common.Sqlite;
 using Prinonor.Common.Sqlite.Database;
+using Prinonor.Common.Sqlite.Services;
 
 namespace Prinonor.EntityModel.Sqlite.Transactional
 {
 	public class SqliteSavepointOpener : SqliteConnectionHolder, ITransactionable
 	{
-		public SqliteSavepointOpener(IDatabaseProvider databaseProvider, string connectionLabel = "MAIN") 
+		public SqliteSavepointOpener(IDatabaseProvider databaseProvider, string connectionLabel = DatabaseConnectionService.MainConnectionLabel) 
 			: base(databaseProvider, connectionLabel)
 		{
 

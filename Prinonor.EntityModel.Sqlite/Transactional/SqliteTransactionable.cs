@@ -1,10 +1,10 @@
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
-using Prinonor.EntityModel.SQLite;
 using Prinonor.EntityModel.Transactional;
 using Prinonor.Common.Sqlite;
 using Prinonor.Common.Sqlite.Database;
+using Prinonor.Common.Sqlite.Services;
 using Nito.AsyncEx;
 
 namespace Prinonor.EntityModel.Sqlite.Transactional
@@ -13,7 +13,7 @@ namespace Prinonor.EntityModel.Sqlite.Transactional
 	{
 		private readonly AsyncLock _lock = new AsyncLock();
 
-		public SqliteTransactionable(IDatabaseProvider databaseProvider, string connectionLabel = "MAIN") 
+		public SqliteTransactionable(IDatabaseProvider databaseProvider, string connectionLabel = DatabaseConnectionService.MainConnectionLabel) 
 			: base(databaseProvider, connectionLabel)
 		{
 

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Prinonor.Common.Sqlite.Utils.Batch;
 using Prinonor.EntityModel.Sqlite;
 using Prinonor.EntityModel.Sqlite.Transactional;
-using Prinonor.EntityModel.SQLite;
 using SQLite;
 using Xunit;
 

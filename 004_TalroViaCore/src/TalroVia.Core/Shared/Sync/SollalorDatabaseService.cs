@@ -15,7 +15,7 @@ using Prinonor.EntityModel.Synchronization.Models.Database.User;
 using Prinonor.EntityModel.Synchronization.Services.Database;
 using Prinonor.EntityModel.Synchronization.Services.Entity;
 using Prinonor.EntityModel.Sqlite.Transactional;
-using Prinonor.EntityModel.SQLite;
+using Prinonor.EntityModel.Sqlite;
 using Prinonor.EntityModel.Synchronization.Services.Configuration;
 using Prinonor.EntityModel.Synchronization.Services.Synchronization;
 using Nito.AsyncEx;

@@ -13,7 +13,7 @@ using Prinonor.Common.Sqlite.Schema;
 using Prinonor.Common.Sqlite.Services;
 using Prinonor.Common.Sqlite.Views;
 using Prinonor.EntityModel.Implementations;
-using Prinonor.EntityModel.SQLite;
+using Prinonor.EntityModel.Sqlite;
 using Prinonor.EntityModel.Sqlite.Transactional;
 using Prinonor.EntityModel.Synchronization.EntityManagement;
 using Prinonor.EntityModel.Synchronization.Models.Database;

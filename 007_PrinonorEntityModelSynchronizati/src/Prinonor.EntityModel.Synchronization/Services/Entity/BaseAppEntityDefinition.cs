@@ -5,7 +5,7 @@ using Prinonor.Common.Sqlite.Database;
 using Prinonor.EntityModel.Generics;
 using Prinonor.EntityModel.Implementations;
 using Prinonor.EntityModel.Sqlite.Transactional;
-using Prinonor.EntityModel.SQLite;
+using Prinonor.EntityModel.Sqlite;
 using Prinonor.EntityModel.Synchronization.Implementations;
 using Prinonor.EntityModel.Synchronization.Implementations.TaskFunction;
 using Prinonor.EntityModel.Synchronization.Implementations.TaskFunction.Incremental;

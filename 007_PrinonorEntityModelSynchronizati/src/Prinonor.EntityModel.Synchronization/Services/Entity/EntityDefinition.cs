@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Prinonor.Common.Sqlite.Database;
 using Prinonor.EntityModel.Generics;
-using Prinonor.EntityModel.SQLite;
+using Prinonor.EntityModel.Sqlite;
 using Prinonor.EntityModel.Synchronization.Implementations.TaskFunction;
 using Prinonor.EntityModel.Synchronization.Services.Synchronization;
 
