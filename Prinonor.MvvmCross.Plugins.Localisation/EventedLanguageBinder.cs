@@ -19,7 +19,7 @@ namespace Prinonor.MvvmCross.Plugins.Localisation
         /// </summary>
         /// <value>The default language binder.</value>
         /// <remarks>Use this to assign a default translation source to your ViewModels when initialising them.</remarks>
-        public static EventedLanguageBinder Default { get; set; } = new EventedLanguageBinder(Localisation.GeneralNamespace, "Translations");
+        public static EventedLanguageBinder Default { get; set; } = new EventedLanguageBinder(Localisation.GeneralNamespace, Localisation.GeneralTranslations);
 
         public event ResourcesChangedEventHandler ResourcesChanged;
 

@@ -81,7 +81,7 @@ namespace Prinonor.MvvmCross.Plugins.Localisation
 
             if (languageFolders == null || !languageFolders.Any()) return;
 
-            foreach (var it in LanguageFolder)
+            foreach (var it in languageFolders)
             {
                 Languages.Add(it, false);
             }

@@ -13,8 +13,7 @@ namespace Prinonor.MvvmCross.Plugins.Localisation.DateTimePrettifier
         /// <param name="languageBinder">MvvmCross language binder, tested and works with JsonTranslations</param>
         public static String Prettify(this DateTime timestamp, IMvxLanguageBinder languageBinder)
         {
-            var prettyDateTime = new PrettyDateTime(timestamp, languageBinder);
-            return prettyDateTime.ToString();
+            return new PrettyDateTime(timestamp, languageBinder).ToString();
         }
     }
 }

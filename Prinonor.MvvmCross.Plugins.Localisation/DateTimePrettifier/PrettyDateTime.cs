@@ -32,7 +32,6 @@ namespace Prinonor.MvvmCross.Plugins.Localisation.DateTimePrettifier
 			var currentTime = Timestamp;
 			var now = ReferenceTimestamp;
 			var difference = now.Subtract(currentTime);
-			var totalDays = (int)difference.TotalDays;
 
 			var isToday = now.Date == currentTime.Date;
 
