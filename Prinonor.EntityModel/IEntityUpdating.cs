@@ -34,19 +34,3 @@ namespace Prinonor.EntityModel
         Task<IList> Update(IEnumerable entities, System.Threading.CancellationToken cancellationToken);
     }
 }
-
-namespace Prinonor.EntityModel.Generics
-{
-    using System.Collections.Generic;
-    using System.Threading;
-    using System.Threading.Tasks;
-
-    public interface IEntityUpdating<T> where T: class
-    {
-        Task<bool> Update(T entity);
-        Task<IList<T>> Update(IEnumerable<T> entities);
-
-        Task<bool> Update(T entity, CancellationToken cancellationToken);
-        Task<IList<T>> Update(IEnumerable<T> entities, CancellationToken cancellationToken);
-    }
-}
