@@ -2,6 +2,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using TalroVia.Core.Pages.AppStore;
 using TalroVia.Core.Shared.Sync.Models;
+using Prinonor.EntityModel.Generics;
 using Prinonor.EntityModel.Synchronization.Services.Database;
 using Prinonor.EntityModel.Synchronization.Services.User;
 
@@ -19,13 +20,13 @@ public class LanguageInitialisationService(IUserService userService, IAppStore a
         await SetLanguageInAppStore(langRepo, _appStore);
     }
 
-    private static async Task<IAppStore> SetLanguageInAppStore(Prinonor.EntityModel.Generics.IEntityRepository<LanguageEntity> langRepo, IAppStore appStore)
+    private static async Task<IAppStore> SetLanguageInAppStore(IEntityRepository<LanguageEntity> langRepo, IAppStore appStore)
     {
         var languages = await langRepo.Query.Fetch();
 
-        var distictLanguages = languages.DistinctBy(x => x.LanguageCode).ToList();
+        var distinctLanguages = languages.DistinctBy(x => x.LanguageCode).ToList();
         
-        appStore.InitLanguages(distictLanguages.Select(l => new Language(
+        appStore.InitLanguages(distinctLanguages.Select(l => new Language(
             l.LanguageCode,
             string.IsNullOrWhiteSpace(l.Name) ? l.LanguageCode.ToUpperInvariant() : l.Name,
             l.Id

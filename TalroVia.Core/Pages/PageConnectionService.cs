@@ -3,6 +3,8 @@ using TalroVia.Core.Pages.Tiles;
 using TalroVia.Core.Shared.Contracts;
 using TalroVia.Core.Shared.Database.Models;
 using TalroVia.Core.Shared.Sync.Models;
+using Prinonor.EntityModel.Generics;
+using Prinonor.EntityModel.Synchronization.Services.Database;
 using Prinonor.EntityModel.Synchronization.Services.User;
 
 namespace TalroVia.Core.Pages;
@@ -25,13 +27,13 @@ public class PageConnectionService : IPageConnectionService
     public async Task<List<PageViewModel>> GetAllPageViewModels(TileViewModelBase parent)
     {
         List<PageViewModel> pageViewModels = new List<PageViewModel>();
-        List<PageEntity>? startPagesEntites = await GetAllPageEntities();
-        if (startPagesEntites == null)
+        List<PageEntity>? startPageEntities = await GetAllPageEntities();
+        if (startPageEntities == null)
         {
             return pageViewModels;
         }
 
-        List<Page> startPages = await ConvertToPage(startPagesEntites);
+        List<Page> startPages = await ConvertToPage(startPageEntities);
 
         foreach (Page page in startPages)
         {
@@ -46,8 +48,8 @@ public class PageConnectionService : IPageConnectionService
     {
         List<PageViewModel> pageViewModels = new List<PageViewModel>();
 
-        List<PageEntity> startPagesEntites = await GetPageEntitiesInLanguage(language);
-        List<Page> startPages = await ConvertToPage(startPagesEntites);
+        List<PageEntity> startPageEntities = await GetPageEntitiesInLanguage(language);
+        List<Page> startPages = await ConvertToPage(startPageEntities);
 
         foreach (Page page in startPages)
         {
@@ -69,7 +71,7 @@ public class PageConnectionService : IPageConnectionService
             LanguageId = pageEntity.LanguageId
         };
 
-        await SetImagebackgroundSourceToTileIfExists(pageEntity, pageViewModel);
+        await SetBackgroundImageSourceToTileIfExists(pageEntity, pageViewModel);
 
         return pageViewModel;
     }
@@ -77,9 +79,9 @@ public class PageConnectionService : IPageConnectionService
 
     private async Task<List<PageEntity>?> GetAllPageEntities()
     {
-        Prinonor.EntityModel.Synchronization.Services.Database.DbConnection connection = await _userService.GetUserConnection();
-        Prinonor.EntityModel.Generics.IEntityRepository<PageEntity> pageRepo = connection.SynchronizationEntityManager.RepositoryFor<PageEntity>();
-        Prinonor.EntityModel.Generics.IEntityRepository<LanguageEntity> languageRepo = connection.SynchronizationEntityManager.RepositoryFor<LanguageEntity>();
+        DbConnection connection = await _userService.GetUserConnection();
+        IEntityRepository<PageEntity> pageRepo = connection.SynchronizationEntityManager.RepositoryFor<PageEntity>();
+        IEntityRepository<LanguageEntity> languageRepo = connection.SynchronizationEntityManager.RepositoryFor<LanguageEntity>();
 
         LanguageEntity deLanguage = (await languageRepo.Query
             .Where(x => x.LanguageCode == "de")
@@ -95,8 +97,8 @@ public class PageConnectionService : IPageConnectionService
 
     private async Task<List<PageEntity>> GetPageEntitiesInLanguage(Language language)
     {
-        Prinonor.EntityModel.Synchronization.Services.Database.DbConnection userConnection = await _userService.GetUserConnection();
-        Prinonor.EntityModel.Generics.IEntityRepository<PageEntity> userRepository = userConnection.SynchronizationEntityManager.RepositoryFor<PageEntity>();
+        DbConnection userConnection = await _userService.GetUserConnection();
+        IEntityRepository<PageEntity> userRepository = userConnection.SynchronizationEntityManager.RepositoryFor<PageEntity>();
         return (await userRepository.Query
             .Where(x => x.IsStartPage && x.LanguageId == language.LanguageId)
             .Fetch()) as List<PageEntity>;
@@ -127,8 +129,8 @@ public class PageConnectionService : IPageConnectionService
 
     private async Task<PageType> GetPageType(Guid typeId)
     {
-        Prinonor.EntityModel.Synchronization.Services.Database.DbConnection userConnection = await _userService.GetUserConnection();
-        Prinonor.EntityModel.Generics.IEntityRepository<PageTypeEntity> pageTypeRepo = userConnection.SynchronizationEntityManager.RepositoryFor<PageTypeEntity>();
+        DbConnection userConnection = await _userService.GetUserConnection();
+        IEntityRepository<PageTypeEntity> pageTypeRepo = userConnection.SynchronizationEntityManager.RepositoryFor<PageTypeEntity>();
         PageTypeEntity? pageTyp = (await pageTypeRepo.Query
             .Where(x => x.Id == typeId)
             .Fetch())
@@ -147,7 +149,7 @@ public class PageConnectionService : IPageConnectionService
     }
 
 
-    private async Task SetImagebackgroundSourceToTileIfExists(Page page, TileViewModelBase tileViewModel)
+    private async Task SetBackgroundImageSourceToTileIfExists(Page page, TileViewModelBase tileViewModel)
     {
         if (page.BackgroundImageId != null)
         {
@@ -159,8 +161,8 @@ public class PageConnectionService : IPageConnectionService
 
     public async Task<Guid> GetBackgroundImageFromPage(Guid? childPageId)
     {
-        Prinonor.EntityModel.Synchronization.Services.Database.DbConnection userConnection = await _userService.GetUserConnection();
-        Prinonor.EntityModel.Generics.IEntityRepository<PageEntity> pageRepo = userConnection.SynchronizationEntityManager.RepositoryFor<PageEntity>();
+        DbConnection userConnection = await _userService.GetUserConnection();
+        IEntityRepository<PageEntity> pageRepo = userConnection.SynchronizationEntityManager.RepositoryFor<PageEntity>();
         PageEntity? page = (await pageRepo.Query
             .Where(x => x.Id == childPageId)
             .Fetch())

@@ -9,7 +9,7 @@ namespace TalroVia.Core.Pages;
 
 public class PopupViewModel : TileViewModelBase, INavigationAware
 {
-    [Reactive] public int HorizontalAligment { get; set; }
+    [Reactive] public int HorizontalAlignment { get; set; }
     public IReactiveCommand CloseCommand => ReactiveCommand.Create(Close);
     public IPopupContent? PopupContent { get; private set; }
 
@@ -29,7 +29,7 @@ public class PopupViewModel : TileViewModelBase, INavigationAware
         if (parameter is IPopupContent popUpContent)
         {
             PopupContent = popUpContent;
-            HorizontalAligment = (int)popUpContent.GetHorizontalAlignemtInPopup();
+            HorizontalAlignment = (int)popUpContent.GetHorizontalAlignmentInPopup();
         }
 
         InsertTileToCollectionIfNotExists<BackNavigationTileViewModel>(0);

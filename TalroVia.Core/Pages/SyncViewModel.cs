@@ -26,13 +26,13 @@ public class SyncViewModel : ReactiveObject, INavigationAware
 
     private readonly CompositeDisposable _compositeDisposable = new();
     private SynchronizationInfo _syncInfo;
-    private ISollalorDatabaseValidatorService _sollalorDatabaseService;
+    private ISollalorDatabaseValidatorService _sollalorDatabaseValidatorService;
 
     public SyncStateController SyncStateController { get; set; }
 
     [ObservableAsProperty] public double SyncProgress { get; } = 0;
     [ObservableAsProperty] public string SyncStepDescription { get; } = string.Empty;
-    [ObservableAsProperty] public bool IsNetworkAvailabe { get; }
+    [ObservableAsProperty] public bool IsNetworkAvailable { get; }
     [ObservableAsProperty] public bool ShowErrorMessage { get; }
 
     public SyncViewModel(ISynchronizationService synchronizationService,
@@ -40,23 +40,21 @@ public class SyncViewModel : ReactiveObject, INavigationAware
         INavigationService navigationService,
         ILanguageInitialisationService languageInitialisationService,
         IDeviceInfoService deviceInfoService,
-        ISollalorDatabaseValidatorService sollalorDatabaseService)
+        ISollalorDatabaseValidatorService sollalorDatabaseValidatorService)
     {
         _synchronizationService = synchronizationService ?? throw new ArgumentNullException(nameof(synchronizationService));
         _syncChainBuilder = syncChainBuilder ?? throw new ArgumentNullException(nameof(syncChainBuilder));
         _navigationService = navigationService ?? throw new ArgumentNullException(nameof(navigationService));
         _deviceInfoService = deviceInfoService;
-        _sollalorDatabaseService = sollalorDatabaseService;
+        _sollalorDatabaseValidatorService = sollalorDatabaseValidatorService;
 
         SyncStateController = new SyncStateController();
         this.WhenAnyValue(x => x.SyncStateController.Description)
             .WhereNotNull()
-            .Select(x => x)
             .ToPropertyEx(this, x => x.SyncStepDescription);
 
         this.WhenAnyValue(x => x.SyncStateController.Progress)
             .WhereNotNull()
-            .Select(x => x)
             .ToPropertyEx(this, x => x.SyncProgress);
 
         this.WhenAnyValue(x => x.SyncStateController.CurrentSyncState)
@@ -64,7 +62,6 @@ public class SyncViewModel : ReactiveObject, INavigationAware
             .Where(x => x == SyncState.FinishedWithSuccess ||
                         x == SyncState.NoNetWorkConnection ||
                         x == SyncState.FinishedWithErrors)
-            .Select(x => x)
             .Subscribe(async x =>
             {
                 await InitLocalisation(languageInitialisationService);
@@ -84,7 +81,7 @@ public class SyncViewModel : ReactiveObject, INavigationAware
     {
         if (!_deviceInfoService.IsNetworkAvailable())
         {
-            SyncStateController.CurrentSyncState = _sollalorDatabaseService.DoesDatabaseExist() ? SyncState.NoNetWorkConnection : SyncState.NoNetworkConnectionInitialSyncNeeded;
+            SyncStateController.CurrentSyncState = _sollalorDatabaseValidatorService.DoesDatabaseExist() ? SyncState.NoNetWorkConnection : SyncState.NoNetworkConnectionInitialSyncNeeded;
             return;
         }
 
@@ -96,23 +93,20 @@ public class SyncViewModel : ReactiveObject, INavigationAware
     private async Task<IObservable<ProgressState?>> CreateSyncProgressObservable(SynchronizationSettings syncSettings)
     {
         _syncInfo = await _synchronizationService.RequestSync(syncSettings).AnyContext();
-        var syncProgressChangedObservable = Observable.Create<ProgressState>(x =>
+        return Observable.Create<ProgressState>(x =>
         {
             EventHandler<ProgressState> action = (_, e) => x.OnNext(e);
             _syncInfo.OnProgressChanged += action;
             return Disposable.Create(() => _syncInfo.OnProgressChanged -= action);
         });
-        return syncProgressChangedObservable;
     }
 
     private static SynchronizationSettings CreateSyncSettings()
     {
-        var syncSettings = new SynchronizationSettings(SynchronizationDirection.Incoming)
+        return new SynchronizationSettings(SynchronizationDirection.Incoming)
         {
             WithRepairSync = false
         };
-
-        return syncSettings;
     }
 
     private void ObserveOnSyncProgress(IObservable<ProgressState?> syncProgressChangedObservable)

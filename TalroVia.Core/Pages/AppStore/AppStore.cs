@@ -28,10 +28,10 @@ namespace TalroVia.Core.Pages.AppStore
         public void InitLanguages(List<Language> languages)
         {
             Languages = new ObservableCollection<Language>(languages);
-            CurrentLanguage = SetLanguageToPrefenrceKeyIfExistsOrGerman(Languages);
+            CurrentLanguage = SetLanguageToPreferenceKeyIfExistsOrGerman(Languages);
         }
 
-        Language SetLanguageToPrefenrceKeyIfExistsOrGerman(ObservableCollection<Language> languages)
+        Language SetLanguageToPreferenceKeyIfExistsOrGerman(ObservableCollection<Language> languages)
         {
             var savedLanguage = _appSettings.GetPreferenceByKey(LanguagePreferenceKey);
             if (!string.IsNullOrEmpty(savedLanguage) && languages.Count > 0)

@@ -47,7 +47,7 @@ namespace TalroVia.Core.Pages.Tiles
             IsBusy = true;
             await FetchTilesIfDontExist();
             InsertTileToCollectionIfNotExists<BackNavigationTileViewModel>();
-            if (BenefitTileAlreadyExists() == false && ComparisionTileAlreadyExists() == false)
+            if (BenefitTileAlreadyExists() == false && ComparisonTileAlreadyExists() == false)
             {
                 await AddComparisonTile();
                 await AddBenefitTile();
@@ -64,7 +64,7 @@ namespace TalroVia.Core.Pages.Tiles
                 {
                     benefitsTile.Headline = SetBenefitHeadlineBasedOnLanguage(_appStore.CurrentLanguage);
                 }
-                if (ComparisionTileAlreadyExists())
+                if (ComparisonTileAlreadyExists())
                     Tiles.Insert(2, benefitsTile);
                 else
                     Tiles.Insert(1, benefitsTile);
@@ -103,7 +103,7 @@ namespace TalroVia.Core.Pages.Tiles
 
         private async Task AddComparisonTile()
         {
-            if (!ComparisionTileAlreadyExists() && PageIsSystem() && AllowComparisonTile())
+            if (!ComparisonTileAlreadyExists() && PageIsSystem() && AllowComparisonTile())
             {
                 var comparisonTileViewModel = 
                     await _comparisonTileService.GetComparisonTile(Tiles.ToList());
@@ -152,7 +152,7 @@ namespace TalroVia.Core.Pages.Tiles
         private bool BenefitTileAlreadyExists()
             => Tiles.Any(o => o is PopupTileViewModel<BenefitsContent> { PopupTileType: PopupTileType.Benefit });
 
-        private bool ComparisionTileAlreadyExists()
+        private bool ComparisonTileAlreadyExists()
             => Tiles.Any(o => o is PopupTileViewModel<ComparisonContent> { PopupTileType: PopupTileType.Comparison });
 
         private bool PageIsSystem()

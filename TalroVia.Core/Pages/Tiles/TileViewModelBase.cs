@@ -127,11 +127,10 @@ public abstract class TileViewModelBase : ReactiveObject, ITile
 
     public async Task FetchTilesIfDontExist()
     {
-        if (!_isTilesFetched && this is { } tileModel) {
-            if (tileModel.ChildPageId is null) return;
-            var tiles = Tiles;
-            var foundTiles = await _tileService.GetTilesForPage(tileModel.ChildPageId.Value, tileModel);
-            tiles.AddRange((foundTiles));
+        if (!_isTilesFetched) {
+            if (ChildPageId is null) return;
+            var foundTiles = await _tileService.GetTilesForPage(ChildPageId.Value, this);
+            Tiles.AddRange(foundTiles);
             _isTilesFetched = true;
         }
     }

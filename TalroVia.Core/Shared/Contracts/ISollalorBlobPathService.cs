@@ -1,8 +1,5 @@
-using System.Diagnostics.Contracts;
 using System.IO;
-using System.Runtime.InteropServices.JavaScript;
 using System.Threading.Tasks;
-using System.Security.Cryptography;
 
 namespace TalroVia.Core.Shared.Contracts;
 

@@ -160,7 +160,7 @@ namespace TalroVia.Tests.App
             Assert.Equal("Standort: Hamburg", string.Join(",", referenceContent.Features.Select(f => f.Label + ": " + f.Value)));
             Assert.Equal("Kompaktanlage", referenceContent.Systems);
             Assert.Single(referenceContent.Images, System.IO.File.Exists);
-            Assert.Equal((int) HorizontalAlignment.Center, reference.HorizontalAligment);
+            Assert.Equal((int) HorizontalAlignment.Center, reference.HorizontalAlignment);
 
             Assert.Null(await Open(Tile<ITile>(page, "Demnächst")));
             Assert.IsType<NoDataPopupViewModel>(host.Navigation.CurrentContext);

@@ -10,7 +10,7 @@ public class BenefitsContent : ReactiveUI.ReactiveObject, IPopupContent
     [Reactive] public double? MaxWidth { get; set; }
     [Reactive] public ObservableCollection<Benefit> Benefits { get; set; }
 
-    public HorizontalAlignment GetHorizontalAlignemtInPopup()
+    public HorizontalAlignment GetHorizontalAlignmentInPopup()
     {
         return HorizontalAlignment.Center;
     }

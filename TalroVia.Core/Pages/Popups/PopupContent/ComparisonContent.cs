@@ -21,7 +21,7 @@ namespace TalroVia.Core.Pages.Popups.PopupContent
         [Reactive] public int ColumnHeight { get; set; }
 
 
-        public HorizontalAlignment GetHorizontalAlignemtInPopup()
+        public HorizontalAlignment GetHorizontalAlignmentInPopup()
         {
             return HorizontalAlignment.Center;
         }

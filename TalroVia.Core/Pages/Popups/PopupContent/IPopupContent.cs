@@ -2,6 +2,6 @@ namespace TalroVia.Core.Pages.Popups.PopupContent
 {
     public interface IPopupContent
     {
-        HorizontalAlignment GetHorizontalAlignemtInPopup();
+        HorizontalAlignment GetHorizontalAlignmentInPopup();
     }
 }

@@ -11,7 +11,7 @@ namespace TalroVia.Core.Pages.Popups.PopupContent
 
         [Reactive] public double? MaxWidth { get; set; }
 
-        public HorizontalAlignment GetHorizontalAlignemtInPopup()
+        public HorizontalAlignment GetHorizontalAlignmentInPopup()
         {
             return HorizontalAlignment.Stretch;
         }

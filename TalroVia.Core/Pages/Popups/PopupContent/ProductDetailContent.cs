@@ -15,7 +15,7 @@ namespace TalroVia.Core.Pages.Popups.PopupContent
         [Reactive] public string ProductName { get; set; }
 
 
-        public HorizontalAlignment GetHorizontalAlignemtInPopup()
+        public HorizontalAlignment GetHorizontalAlignmentInPopup()
         {
             return HorizontalAlignment.Center;
         }

@@ -13,7 +13,7 @@ namespace TalroVia.Core.Pages.Popups.PopupContent
 
         [Reactive] public WebViewContentData? WebViewData { get; set; }
 
-        public HorizontalAlignment GetHorizontalAlignemtInPopup()
+        public HorizontalAlignment GetHorizontalAlignmentInPopup()
         {
             return HorizontalAlignment.Stretch;
         }

@@ -84,14 +84,13 @@ public class BenefitTileService : IBenefitTileService
         return benefitCategoryFeatureListClass;
     }
 
-    private List<BenefitCategoryFeature> GetFeatureListFromParentId(Guid? ParentId,
+    private List<BenefitCategoryFeature> GetFeatureListFromParentId(Guid? parentId,
         List<BenefitCategoryFeature> benefitCategoryFeatureList)
     {
         var listOfFeatures = new List<BenefitCategoryFeature>();
-        var parentId = ParentId;
-        var bol = false;
+        var lastFeatureReached = false;
 
-        while (bol == false)
+        while (lastFeatureReached == false)
         {
             var findFeature =
                 benefitCategoryFeatureList.Where(x => x.ParentId == parentId).FirstOrDefault();
@@ -102,7 +101,7 @@ public class BenefitTileService : IBenefitTileService
             }
             else
             {
-                bol = true;
+                lastFeatureReached = true;
             }
         }
 

@@ -29,14 +29,13 @@ public class ComparisonTileService : IComparisonTileService
         var productFeatureKeys = GetSortedListOfFeatureKeys(products);
         var productKeyValueDictionary = GetFeatureKeyMapping(products);
         var tableColumnHeight = GetColumnHeightBasedOnFeatureValue(products);
-        var content = new ComparisonContent
+        return new ComparisonContent
         {
             Products = new ObservableCollection<Product>(products),
             ProductFeatureKeys = new ObservableCollection<string>(productFeatureKeys),
             ProductFeatureKeyValueCache = new ObservableCollection<ProductFeatureDictionary>(productKeyValueDictionary),
             ColumnHeight = tableColumnHeight
         };
-        return content;
     }
 
     private static List<string> GetSortedListOfFeatureKeys(List<Product> products)
@@ -56,8 +55,7 @@ public class ComparisonTileService : IComparisonTileService
             }
         }
 
-        var sortedList = allUniqueFeatures.OrderBy(x => x).ToList();
-        return sortedList;
+        return allUniqueFeatures.OrderBy(x => x).ToList();
     }
 
     private static List<ProductFeatureDictionary> GetFeatureKeyMapping(List<Product> products)

@@ -19,10 +19,10 @@ namespace TalroVia.Core.Pages.Tiles.Gallery
 		public async Task<List<GalleryImage>> GetGalleryImages(GalleryContentViewModel gallery)
 		{
 			DbConnection connection = await _userService.GetUserConnection();
-			IEntityRepository<GalleryEntity> referenceImageRepo = connection.SynchronizationEntityManager.RepositoryFor<GalleryEntity>();
+			IEntityRepository<GalleryEntity> galleryRepo = connection.SynchronizationEntityManager.RepositoryFor<GalleryEntity>();
 
-			List<GalleryEntity>? features = await referenceImageRepo.Query.Where(x => x.TileId == gallery.Id).Fetch() as List<GalleryEntity>;
-			return features != null ? features.Select(x => new GalleryImage(x)).ToList() : new List<GalleryImage>();
+			List<GalleryEntity>? galleryEntities = await galleryRepo.Query.Where(x => x.TileId == gallery.Id).Fetch() as List<GalleryEntity>;
+			return galleryEntities != null ? galleryEntities.Select(x => new GalleryImage(x)).ToList() : new List<GalleryImage>();
 		}
 	}
 }

@@ -14,11 +14,11 @@ public class GalleryTileService : IGalleryTileService
     private readonly ISollalorBlobService _sollalorBlobService;
     private readonly IGalleryImageService _galleryImageService;
 
-    public GalleryTileService(IUserService userService, ISollalorBlobService sollalorBlobService, IGalleryImageService galleryimageService)
+    public GalleryTileService(IUserService userService, ISollalorBlobService sollalorBlobService, IGalleryImageService galleryImageService)
     {
         _userService = userService;
         _sollalorBlobService = sollalorBlobService;
-        _galleryImageService = galleryimageService;
+        _galleryImageService = galleryImageService;
     }
 
     public async Task FillGalleryContent(GalleryContentViewModel gallery)
@@ -47,7 +47,7 @@ public class GalleryTileService : IGalleryTileService
     private async Task<GalleryEntity> GetGalleryFromDatabase(Shared.Database.Models.Tile tile)
     {
         var connection = await _userService.GetUserConnection();
-        var referenceTileRepo = connection.SynchronizationEntityManager.RepositoryFor<GalleryEntity>();
-        return await referenceTileRepo.FetchOne(x => x.TileId == tile.Id);
+        var galleryRepo = connection.SynchronizationEntityManager.RepositoryFor<GalleryEntity>();
+        return await galleryRepo.FetchOne(x => x.TileId == tile.Id);
     }
 }

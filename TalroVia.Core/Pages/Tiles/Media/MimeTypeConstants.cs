@@ -1,6 +1,6 @@
 namespace TalroVia.Core.Pages.Tiles.Media
 {
-    public static class MimeTypeConstans
+    public static class MimeTypeConstants
     {
         public const string Mp4 = "video/mp4";
     }

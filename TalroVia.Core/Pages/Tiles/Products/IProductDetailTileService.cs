@@ -4,7 +4,7 @@ namespace TalroVia.Core.Pages.Tiles.Products
 {
     public interface IProductDetailTileService
     {
-        Task<List<ProductFeatures>> GetDetailsForProduct(Guid parenTileId);
+        Task<List<ProductFeatures>> GetDetailsForProduct(Guid parentTileId);
 
     }
 }

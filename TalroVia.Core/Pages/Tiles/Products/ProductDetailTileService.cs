@@ -17,17 +17,17 @@ namespace TalroVia.Core.Pages.Tiles.Products
 			_productService = productService;
 		}
 
-		public async Task<List<ProductFeatures>> GetDetailsForProduct(Guid parenTileId)
+		public async Task<List<ProductFeatures>> GetDetailsForProduct(Guid parentTileId)
 		{
-			Product? product = await _productService.GetProductById(parenTileId);
+			Product? product = await _productService.GetProductById(parentTileId);
 			if (product == null) return new List<ProductFeatures>();
 
 			List<ProductFeatures> productFeatures = await _productFeatureService.GetFeaturesForProduct(product.Id);
-			if (!IsAtLeastOneFeatureWithAValueExiting(productFeatures)) return new List<ProductFeatures>();
+			if (!IsAtLeastOneFeatureWithAValueExisting(productFeatures)) return new List<ProductFeatures>();
 			return productFeatures;
 		}
 
-		private bool IsAtLeastOneFeatureWithAValueExiting(List<ProductFeatures> features)
+		private bool IsAtLeastOneFeatureWithAValueExisting(List<ProductFeatures> features)
 		{
 			if (features == null || !(features.Count > 0)) return false;
 			return features.Any(x => !string.IsNullOrEmpty(x.value));

@@ -23,9 +23,9 @@ namespace TalroVia.Core.Pages.Tiles.Products
 		public async Task<List<Product>> GetProductsForComparison(List<ITile> tiles)
 		{
 			List<ProductEntity> matchingProductEntities = await GetProductsFromDatabase(tiles);
-			List<Product> machtinProducts = await ConvertEntitiesToProducts(matchingProductEntities, tiles);
-			machtinProducts = FillProductsWithoutAllFeaturesToMatchMaxFeatureCount(machtinProducts);
-			return machtinProducts;
+			List<Product> matchingProducts = await ConvertEntitiesToProducts(matchingProductEntities, tiles);
+			matchingProducts = FillProductsWithoutAllFeaturesToMatchMaxFeatureCount(matchingProducts);
+			return matchingProducts;
 		}
 		private async Task<List<ProductEntity>> GetProductsFromDatabase(List<ITile> tiles)
 		{
@@ -33,8 +33,7 @@ namespace TalroVia.Core.Pages.Tiles.Products
 			string placeholders = string.Join(",", tiles.Select(x => "?"));
 			object[] tileIds = tiles.Select(x => (object)x.Id.ToString()).ToArray();
 			string query = $"SELECT * FROM ProductEntity WHERE TileId IN ({placeholders})";
-			List<ProductEntity>? entities = (await ((SQLiteAsyncConnection)connection.Connection).QueryAsync<ProductEntity>(query, tileIds)).ToList();
-			return entities;
+			return (await connection.Connection.QueryAsync<ProductEntity>(query, tileIds)).ToList();
 		}
 
 		private async Task<List<ProductFeatures>> GetFeaturesForProduct(ProductEntity product)
@@ -84,13 +83,13 @@ namespace TalroVia.Core.Pages.Tiles.Products
 				Features = new ObservableCollection<ProductFeatures>(features),
 
 			};
-			AddImageScoureToPrductIfExists(product, tile);
+			AddImageSourceToProductIfExists(product, tile);
 			return product;
 		}
 		private List<Product> RemoveProductsFromListWithoutAnyFeatureValues(List<Product> products)
 		{
-			List<Product> productsWithoutfeatureValues = products.Where(x => x.Features == null || x.Features.All(c => string.IsNullOrEmpty(c.value)) || x.Features.Count == 0).ToList();
-			products.RemoveAll(x => productsWithoutfeatureValues.Contains(x));
+			List<Product> productsWithoutFeatureValues = products.Where(x => x.Features == null || x.Features.All(c => string.IsNullOrEmpty(c.value)) || x.Features.Count == 0).ToList();
+			products.RemoveAll(x => productsWithoutFeatureValues.Contains(x));
 			return products;
 		}
 		private static void CreateEmptyEntryForMissingProductFeature(Product product, ProductFeatures feature)
@@ -116,7 +115,7 @@ namespace TalroVia.Core.Pages.Tiles.Products
 			return await ConvertSingleEntityToProduct(product);
 		}
 
-		private void AddImageScoureToPrductIfExists(Product product, ITile tile)
+		private void AddImageSourceToProductIfExists(Product product, ITile tile)
 		{
 			if (tile == null) return;
 			product.ImageSource = tile.ImageSource;

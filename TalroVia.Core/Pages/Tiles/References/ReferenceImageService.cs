@@ -21,8 +21,8 @@ namespace TalroVia.Core.Pages.Tiles.References
 			DbConnection connection = await _userService.GetUserConnection();
 			IEntityRepository<ReferenceImageEntity> referenceImageRepo = connection.SynchronizationEntityManager.RepositoryFor<ReferenceImageEntity>();
 
-			List<ReferenceImageEntity>? features = await referenceImageRepo.Query.Where(x => x.ReferenceId == reference.Id).Fetch() as List<ReferenceImageEntity>;
-			return features != null ? features.Select(x => new ReferenceImage(x)).ToList() : new List<ReferenceImage>();
+			List<ReferenceImageEntity>? images = await referenceImageRepo.Query.Where(x => x.ReferenceId == reference.Id).Fetch() as List<ReferenceImageEntity>;
+			return images != null ? images.Select(x => new ReferenceImage(x)).ToList() : new List<ReferenceImage>();
 		}
 	}
 }

@@ -21,8 +21,8 @@ namespace TalroVia.Core.Pages.Tiles.References
 			DbConnection connection = await _userService.GetUserConnection();
 			IEntityRepository<ReferenceProductEntity> referenceProductRepo = connection.SynchronizationEntityManager.RepositoryFor<ReferenceProductEntity>();
 
-			List<ReferenceProductEntity>? features = await referenceProductRepo.Query.Where(x => x.ReferenceId == reference.Id).Fetch() as List<ReferenceProductEntity>;
-			return features != null ? features.Select(x => new ReferenceProduct(x)).ToList() : new List<ReferenceProduct>();
+			List<ReferenceProductEntity>? products = await referenceProductRepo.Query.Where(x => x.ReferenceId == reference.Id).Fetch() as List<ReferenceProductEntity>;
+			return products != null ? products.Select(x => new ReferenceProduct(x)).ToList() : new List<ReferenceProduct>();
 		}
 	}
 }

@@ -213,9 +213,9 @@ public class SollalorBlobService : IBlobLoaderService, IBlobService, ISollalorBl
     {
         var blob = await GetBlob(id);
         if (blob == null) return string.Empty;
-        var imagePath = await GetStreamForBlob(blob);
-        var name = imagePath is FileStream stream ? stream.Name : string.Empty;
-        imagePath?.Dispose();
+        var blobStream = await GetStreamForBlob(blob);
+        var name = blobStream is FileStream stream ? stream.Name : string.Empty;
+        blobStream?.Dispose();
         return name;
     }
 

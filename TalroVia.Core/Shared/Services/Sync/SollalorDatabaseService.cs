@@ -26,7 +26,7 @@ namespace TalroVia.Core.Shared.Services.Sync
 {
     public class SollalorDatabaseService : IDatabaseService
     {
-        private readonly IDatabasePathService _databaseConfigProvider;
+        private readonly IDatabasePathService _databasePathService;
         private readonly IAppSchemaManager _appSchemaManager;
         private readonly IAppEntityDefinition _appEntityDefinition;
         private readonly ISynchronizableStatusConstraintsCollection _statusConstraints;
@@ -37,28 +37,28 @@ namespace TalroVia.Core.Shared.Services.Sync
         private DbConnection? _mainConnection;
         private DbConnection? _userConnection;
 
-        private readonly IDatabaseConfiguration _databasePathSetup;
-        private readonly IDatabaseConnectionService _databaseSetup;
+        private readonly IDatabaseConfiguration _databaseConfiguration;
+        private readonly IDatabaseConnectionService _databaseConnectionService;
 
-        public SollalorDatabaseService(IDatabasePathService databaseProvider, ISynchronizableStatusConstraintsCollection statusConstraints, IAppEntityDefinition appEntityDefinition, IAppSchemaManager appSchemaManager)
+        public SollalorDatabaseService(IDatabasePathService databasePathService, ISynchronizableStatusConstraintsCollection statusConstraints, IAppEntityDefinition appEntityDefinition, IAppSchemaManager appSchemaManager)
         {
-            _databaseConfigProvider = SimpleContracts.NotNull(databaseProvider);
+            _databasePathService = SimpleContracts.NotNull(databasePathService);
             _appSchemaManager = SimpleContracts.NotNull(appSchemaManager);
             _appEntityDefinition = SimpleContracts.NotNull(appEntityDefinition);
             _statusConstraints = SimpleContracts.NotNull(statusConstraints);
 
-            _databasePathSetup = CreateDatabaseConfiguration();
-            _databaseSetup = CreateDatabaseConnectionService();
+            _databaseConfiguration = CreateDatabaseConfiguration();
+            _databaseConnectionService = CreateDatabaseConnectionService();
         }
 
         private IDatabaseConfiguration CreateDatabaseConfiguration()
         {
-            return _databaseConfigProvider.SetupDatabaseMainPath().Result;
+            return _databasePathService.SetupDatabaseMainPath().Result;
         }
         
         private IDatabaseConnectionService CreateDatabaseConnectionService()
         {
-            return new DatabaseConnectionService(_databasePathSetup);
+            return new DatabaseConnectionService(_databaseConfiguration);
         }
 
         public async Task<DbConnection> MainConnection()
@@ -68,14 +68,12 @@ namespace TalroVia.Core.Shared.Services.Sync
                 if(_mainConnection != null)
                     return _mainConnection;
                 
-                var databaseProvider = _databaseSetup;
-
-                var connection = databaseProvider.MainConnection;
+                var connection = _databaseConnectionService.MainConnection;
                 
                 if (connection == null)
                 {
-                    connection = databaseProvider.SetupConnection(null);
-                    await databaseProvider.ApplySchema(_appSchemaManager.MainManager, null).AnyContext();
+                    connection = _databaseConnectionService.SetupConnection(null);
+                    await _databaseConnectionService.ApplySchema(_appSchemaManager.MainManager, null).AnyContext();
                 }
 
                 var entityManager = CreateMainEntityManager(connection);
@@ -139,11 +137,9 @@ namespace TalroVia.Core.Shared.Services.Sync
         {
             var userIdString = userId.ToString();
 
-            var databaseConfig = _databasePathSetup;
-
-            var databaseFile = databaseConfig.DatabaseFilename(userIdString);
+            var databaseFile = _databaseConfiguration.DatabaseFilename(userIdString);
             var databasePath = Path.Combine(
-                databaseConfig.DatabaseBasePath,
+                _databaseConfiguration.DatabaseBasePath,
                 databaseFile
             );
 
@@ -205,9 +201,9 @@ namespace TalroVia.Core.Shared.Services.Sync
         {
             await CloseUserConnection(userId).AnyContext();
             
-            var databaseFile = _databasePathSetup.DatabaseFilename(userId.ToString());
+            var databaseFile = _databaseConfiguration.DatabaseFilename(userId.ToString());
             var databasePath = Path.Combine(
-                _databasePathSetup.DatabaseBasePath,
+                _databaseConfiguration.DatabaseBasePath,
                 databaseFile
             );
 

@@ -1,3 +1,4 @@
+using TalroVia.Core.Shared.Constants;
 using TalroVia.Core.Shared.Sync.Models;
 using Prinonor.EntityModel.Synchronization.Models.Database.Blob;
 using Prinonor.EntityModel.Synchronization.Services.ClientProvider;
@@ -14,25 +15,25 @@ namespace TalroVia.Core.Shared.Services.Sync
         public override void SetupEntities()
         {
             // Blobs
-            Add<Blob>(_httpClient, "api/blobs");
+            Add<Blob>(_httpClient, ApiConst.Blobs);
 
             // App Db
-            Add<LanguageEntity>(_httpClient, "api/languages");
-            Add<PageEntity>(_httpClient, "api/pages");
-            Add<TileEntity>(_httpClient, "api/tiles");
-            Add<TileTypeEntity>(_httpClient, "api/tile-types");
-            Add<PageTypeEntity>(_httpClient, "/api/page-types");
-            Add<ProductEntity>(_httpClient, "/api/products");
-            Add<PopupEntity>(_httpClient, "/api/popups");
-            Add<ProductFeaturesEntity>(_httpClient, "/api/product-features");
-            Add<ReferenceEntity>(_httpClient, "/api/references");
-            Add<ReferenceFeatureEntity>(_httpClient, "/api/reference-features");
-            Add<ReferenceProductEntity>(_httpClient, "/api/reference-products");
-            Add<ReferenceImageEntity>(_httpClient, "/api/reference-images");
-            Add<BenefitEntity>(_httpClient, "/api/benefits");
-            Add<BenefitCategoryEntity>(_httpClient, "/api/benefit-categories");
-            Add<BenefitCategoryFeatureEntity>(_httpClient, "/api/benefit-category-features");
-            Add<GalleryEntity>(_httpClient, "/api/galleries");
+            Add<LanguageEntity>(_httpClient, ApiConst.Languages);
+            Add<PageEntity>(_httpClient, ApiConst.Pages);
+            Add<TileEntity>(_httpClient, ApiConst.Tiles);
+            Add<TileTypeEntity>(_httpClient, ApiConst.TileTypes);
+            Add<PageTypeEntity>(_httpClient, ApiConst.PageTypes);
+            Add<ProductEntity>(_httpClient, ApiConst.Product);
+            Add<PopupEntity>(_httpClient, ApiConst.Popups);
+            Add<ProductFeaturesEntity>(_httpClient, ApiConst.ProductFeatures);
+            Add<ReferenceEntity>(_httpClient, ApiConst.References);
+            Add<ReferenceFeatureEntity>(_httpClient, ApiConst.ReferenceFeatures);
+            Add<ReferenceProductEntity>(_httpClient, ApiConst.ReferenceProducts);
+            Add<ReferenceImageEntity>(_httpClient, ApiConst.ReferenceImages);
+            Add<BenefitEntity>(_httpClient, ApiConst.Benefit);
+            Add<BenefitCategoryEntity>(_httpClient, ApiConst.BenefitCategory);
+            Add<BenefitCategoryFeatureEntity>(_httpClient, ApiConst.BenefitCategoryFeature);
+            Add<GalleryEntity>(_httpClient, ApiConst.Gallery);
         }
     }
 }

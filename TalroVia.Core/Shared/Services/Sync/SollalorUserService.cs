@@ -35,8 +35,7 @@ public class SollalorUserService : IUserService
                 .Where(it => it.Token != null)
                 .Where(it => it.RefreshToken != null)
                 .FirstOrDefaultAsync()).AnyContext();
-        var userData = await CheckUserForUserData(user).AnyContext();
-        return userData;
+        return await CheckUserForUserData(user).AnyContext();
     }
 
     private async Task<ActiveUserData> CheckUserForUserData(ActiveUser user)

@@ -18,11 +18,11 @@ public class SyncStateController : ReactiveObject
         Description = DescriptionSyncResource.Sync;
     }
 
-    public void SyncStepChanged(int currentStep, string description, int StepCount)
+    public void SyncStepChanged(int currentStep, string description, int stepCount)
     {
         CurrentSyncState = SyncState.UpdateView;
-        Progress = (double)(currentStep * 100) / StepCount;
-        Description = SetSyncStepDescription(description, currentStep, StepCount);
+        Progress = (double)(currentStep * 100) / stepCount;
+        Description = SetSyncStepDescription(description, currentStep, stepCount);
     }
 
     private string SetSyncStepDescription(string description, int step, int stepCount)

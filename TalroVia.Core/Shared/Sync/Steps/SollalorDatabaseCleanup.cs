@@ -31,7 +31,7 @@ public class SollalorDatabaseCleanup : TaskFunction<SynchronizationParameter, Sy
 
         try
         {
-            await RemoveDeletedAtEntitesFromDatabase();
+            await RemoveDeletedAtEntitiesFromDatabase();
         }
         catch (Exception e)
         {
@@ -44,12 +44,12 @@ public class SollalorDatabaseCleanup : TaskFunction<SynchronizationParameter, Sy
         return parameter;
     }
 
-    private async Task RemoveDeletedAtEntitesFromDatabase()
+    private async Task RemoveDeletedAtEntitiesFromDatabase()
     {
         var appEntities = _appEntityDefinition.Entities;
-        foreach (var entitie in appEntities)
+        foreach (var entity in appEntities)
         {
-            var mapping = _connection.GetConnection().GetMapping(entitie.Type);
+            var mapping = _connection.GetConnection().GetMapping(entity.Type);
             var tableName = mapping.TableName;
 
             var sql = $" DELETE FROM {tableName} WHERE {nameof(ISyncEntity.DeletedAt)} IS NOT NULL ";

@@ -5,11 +5,11 @@ namespace TalroVia.Core.Shared.Database.Models.Gallery;
 
 public class GalleryImage
 {
-    public GalleryImage(GalleryEntity x)
+    public GalleryImage(GalleryEntity entity)
     {
-        if (x != null)
+        if (entity != null)
         {
-            BlobId = x.BlobId;
+            BlobId = entity.BlobId;
         }
     }
 

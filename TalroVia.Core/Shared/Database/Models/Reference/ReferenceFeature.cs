@@ -8,12 +8,12 @@ public class ReferenceFeature
     {
     }
 
-    public ReferenceFeature(ReferenceFeatureEntity x)
+    public ReferenceFeature(ReferenceFeatureEntity entity)
     {
-        if (x != null)
+        if (entity != null)
         {
-            Label = x.Label;
-            Value = x.Value;
+            Label = entity.Label;
+            Value = entity.Value;
         }
     }
 

@@ -5,11 +5,11 @@ namespace TalroVia.Core.Shared.Database.Models.Reference;
 
 public class ReferenceImage
 {
-    public ReferenceImage(ReferenceImageEntity x)
+    public ReferenceImage(ReferenceImageEntity entity)
     {
-        if (x != null)
+        if (entity != null)
         {
-            BlobId = x.BlobId;
+            BlobId = entity.BlobId;
         }
     }
 

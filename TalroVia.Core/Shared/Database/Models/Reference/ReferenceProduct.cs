@@ -9,12 +9,12 @@ public class ReferenceProduct
     {
     }
 
-    public ReferenceProduct(ReferenceProductEntity x)
+    public ReferenceProduct(ReferenceProductEntity entity)
     {
-        if (x != null)
+        if (entity != null)
         {
-            Name = x.Name;
-            Url = x.Url;
+            Name = entity.Name;
+            Url = entity.Url;
         }
     }
 

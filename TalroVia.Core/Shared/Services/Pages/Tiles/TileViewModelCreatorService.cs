@@ -56,7 +56,7 @@ public class TileViewModelCreatorService : ITileViewModelCreatorService
         {
             ITile createdTile = await CreateTileBasedOnType(tile, parent, tileService);
 
-            if (IsCreatetdTileValid(createdTile, parent))
+            if (IsCreatedTileValid(createdTile, parent))
             {
                 tileViewModels.Add(createdTile);
             }
@@ -65,7 +65,7 @@ public class TileViewModelCreatorService : ITileViewModelCreatorService
         return tileViewModels;
     }
 
-    private bool IsCreatetdTileValid(ITile createdTile, TileViewModelBase parent)
+    private bool IsCreatedTileValid(ITile createdTile, TileViewModelBase parent)
     {
         if (!IsCreatedTileTypeValid(createdTile, parent))
         {
@@ -113,7 +113,7 @@ public class TileViewModelCreatorService : ITileViewModelCreatorService
             TileTypeEnum.SidePanel => null,
             TileTypeEnum.Reference => await CreateReferencesPopupViewModel(tile, parent),
             TileTypeEnum.ReferencePage => await CreateNavigationTile(tile, parent, tileService),
-            TileTypeEnum.Details => await CreateDetailPopupViewmodel(tile, parent),
+            TileTypeEnum.Details => await CreateDetailPopupViewModel(tile, parent),
             TileTypeEnum.PanelPage => await CreateSidePanelTileViewModel(tile, parent, tileService),
             TileTypeEnum.ProductLink => await CreateProductLinkTile(tile, parent, tileService),
             TileTypeEnum.CategoryLink => await CreateReferenceLinkTile(tile, parent, tileService),
@@ -135,7 +135,7 @@ public class TileViewModelCreatorService : ITileViewModelCreatorService
         viewModelToInitialize.ChildPageId = tile.ChildPageId;
         viewModelToInitialize.TileType = tile.TileType;
         await tileMediaHelper.SetImageSourceToTileIfExists(tile, viewModelToInitialize);
-        await tileMediaHelper.SetbackgroundImageSourceToTileIfExists(viewModelToInitialize.backgroundImageId, viewModelToInitialize);
+        await tileMediaHelper.SetBackgroundImageSourceToTileIfExists(viewModelToInitialize.backgroundImageId, viewModelToInitialize);
     }
     
     private async Task<NavigationTileViewModel?> CreateNavigationTile(Tile tile, TileViewModelBase parent, ITileService tileService)
@@ -233,7 +233,7 @@ public class TileViewModelCreatorService : ITileViewModelCreatorService
         return popupViewModel;
     }
 
-    private async Task<PopupTileViewModel<ProductDetailContent>?> CreateDetailPopupViewmodel(Tile tile, TileViewModelBase parent)
+    private async Task<PopupTileViewModel<ProductDetailContent>?> CreateDetailPopupViewModel(Tile tile, TileViewModelBase parent)
     {
         List<ProductFeatures> features = await _productDetailTileService.GetDetailsForProduct(parent.Id);
         if (features.Count <= 0) return null;

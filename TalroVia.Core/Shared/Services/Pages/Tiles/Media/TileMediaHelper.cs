@@ -22,7 +22,7 @@ public class TileMediaHelper
         }
     }
     
-    public async Task SetbackgroundImageSourceToTileIfExists(Guid backgroundImageId, TileViewModelBase tileViewModel)
+    public async Task SetBackgroundImageSourceToTileIfExists(Guid backgroundImageId, TileViewModelBase tileViewModel)
     {
         if (backgroundImageId != Guid.Empty)
         {
@@ -46,8 +46,8 @@ public class TileMediaHelper
         var pathParts = path.Split("\\").ToList();
         pathParts.RemoveAt(pathParts.Count - 1);
         pathParts.RemoveAt(pathParts.Count - 1);
-        var fullPathToGpx = String.Join("/", pathParts);
+        var folderPath = String.Join("/", pathParts);
 
-        return fullPathToGpx + projectFilePath;
+        return folderPath + projectFilePath;
     }
 }

@@ -14,7 +14,7 @@ namespace TalroVia.Core.Pages.Popups.PopupContent
         [Reactive] public ObservableCollection<ReferenceFeature> Features { get; set; }
         [Reactive] public ObservableCollection<string> Images { get; set; }
 
-        public HorizontalAlignment GetHorizontalAlignemtInPopup()
+        public HorizontalAlignment GetHorizontalAlignmentInPopup()
         {
             return HorizontalAlignment.Center;
         }

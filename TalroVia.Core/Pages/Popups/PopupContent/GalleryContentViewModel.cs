@@ -11,7 +11,7 @@ namespace TalroVia.Core.Pages.Popups.PopupContent
         [Reactive] public ObservableCollection<string> Images { get; set; }
         public bool IsContentLoaded { get; set; }
 
-        public HorizontalAlignment GetHorizontalAlignemtInPopup()
+        public HorizontalAlignment GetHorizontalAlignmentInPopup()
         {
             return HorizontalAlignment.Center;
         }
