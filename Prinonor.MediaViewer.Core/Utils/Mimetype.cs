@@ -13,14 +13,14 @@ namespace Prinonor.MediaViewer.Core.Utils
 
         public const string TypeAny = "*";
 
-        public static readonly Mimetype Jpeg = new Mimetype(CommonToptype.Image, "jpeg");
-        public static readonly Mimetype Png = new Mimetype(CommonToptype.Image, "png");
-        public static readonly Mimetype Gif = new Mimetype(CommonToptype.Image, "gif");
-        public static readonly Mimetype Pdf = new Mimetype(CommonToptype.Application, "pdf");
-        public static readonly Mimetype Xml = new Mimetype(CommonToptype.Application, "xml");
-        public static readonly Mimetype Ppt = new Mimetype(CommonToptype.Application, "ppt");
-        public static readonly Mimetype ZipArchive = new Mimetype(CommonToptype.Application, "zip");
-        public static readonly Mimetype Mp4 = new Mimetype(CommonToptype.Video, "mp4");
+        public static readonly Mimetype Jpeg = new Mimetype(CommonTopType.Image, "jpeg");
+        public static readonly Mimetype Png = new Mimetype(CommonTopType.Image, "png");
+        public static readonly Mimetype Gif = new Mimetype(CommonTopType.Image, "gif");
+        public static readonly Mimetype Pdf = new Mimetype(CommonTopType.Application, "pdf");
+        public static readonly Mimetype Xml = new Mimetype(CommonTopType.Application, "xml");
+        public static readonly Mimetype Ppt = new Mimetype(CommonTopType.Application, "ppt");
+        public static readonly Mimetype ZipArchive = new Mimetype(CommonTopType.Application, "zip");
+        public static readonly Mimetype Mp4 = new Mimetype(CommonTopType.Video, "mp4");
 
         public string TopType { get; }
         public string SubType { get; }

@@ -1,6 +1,6 @@
 namespace Prinonor.MediaViewer.Core.Utils
 {
-    public static class CommonToptype
+    public static class CommonTopType
     {
         public const string Application = "application";
         public const string Audio       = "audio";
