@@ -36,8 +36,7 @@ namespace Prinonor.EntityModel.Synchronization.HttpTools.RefreshStrategies
 
             var refreshToken = new RefreshToken{ AuthRefreshToken = auth.RefreshToken };
             
-            var response = await _jsonClient.PostParsed<Authentication>(url, refreshToken, cancellationToken);
-            return response;
+            return await _jsonClient.PostParsed<Authentication>(url, refreshToken, cancellationToken);
         }
     }
 }

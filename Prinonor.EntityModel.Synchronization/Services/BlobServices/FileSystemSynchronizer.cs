@@ -79,8 +79,8 @@ namespace Prinonor.EntityModel.Synchronization.Services.BlobServices
             var requiredBlobs = parameter.ExpectedBlobsInFileSystem
                 .Select(blob => blob.Id.ToString());
 
-            var removeSuperfluousBlobs = RemoveSuperfluousBlobs(allLocalBlobs.Except(requiredBlobs));
-            allExceptions.AddRange(removeSuperfluousBlobs);
+            var removalExceptions = RemoveSuperfluousBlobs(allLocalBlobs.Except(requiredBlobs));
+            allExceptions.AddRange(removalExceptions);
 
             if (allExceptions.Count > 0)
             {
@@ -170,8 +170,7 @@ namespace Prinonor.EntityModel.Synchronization.Services.BlobServices
             var localFiles = Directory.EnumerateFiles(_baseDirectory)
                 .Select(Path.GetFileName);
 
-            var allLocalBlobs = new HashSet<string>(localFiles);
-            return allLocalBlobs;
+            return new HashSet<string>(localFiles);
         }
 
 

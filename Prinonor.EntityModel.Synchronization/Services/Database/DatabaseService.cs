@@ -35,7 +35,7 @@ namespace Prinonor.EntityModel.Synchronization.Services.Database
     {
         private const SQLiteOpenFlags UserConnectionFlags = SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create | SQLiteOpenFlags.NoMutex;
 
-        private readonly IDatabasePathService _databaseConfigProvider;
+        private readonly IDatabasePathService _databasePathService;
         private readonly IAppSchemaManager _appSchemaManager;
         private readonly IAppEntityDefinition _appEntityDefinition;
         private readonly ISynchronizableStatusConstraintsCollection _statusConstraints;
@@ -46,28 +46,28 @@ namespace Prinonor.EntityModel.Synchronization.Services.Database
         private DbConnection _mainConnection;
         private DbConnection _userConnection;
 
-        private readonly AsyncLazy<IDatabaseConfiguration> _databasePathSetup;
-        private readonly AsyncLazy<IDatabaseConnectionService> _databaseSetup;
+        private readonly AsyncLazy<IDatabaseConfiguration> _databaseConfiguration;
+        private readonly AsyncLazy<IDatabaseConnectionService> _databaseConnectionService;
 
-        public DatabaseService(IDatabasePathService databaseProvider, ISynchronizableStatusConstraintsCollection statusConstraints, IAppEntityDefinition appEntityDefinition, IAppSchemaManager appSchemaManager)
+        public DatabaseService(IDatabasePathService databasePathService, ISynchronizableStatusConstraintsCollection statusConstraints, IAppEntityDefinition appEntityDefinition, IAppSchemaManager appSchemaManager)
         {
-            _databaseConfigProvider = NotNull(databaseProvider);
+            _databasePathService = NotNull(databasePathService);
             _appSchemaManager = NotNull(appSchemaManager);
             _appEntityDefinition = NotNull(appEntityDefinition);
             _statusConstraints = NotNull(statusConstraints);
 
-            _databasePathSetup = new AsyncLazy<IDatabaseConfiguration>(() => CreateDatabaseConfiguration());
-            _databaseSetup = new AsyncLazy<IDatabaseConnectionService>(() => CreateDatabaseConnectionService());
+            _databaseConfiguration = new AsyncLazy<IDatabaseConfiguration>(() => CreateDatabaseConfiguration());
+            _databaseConnectionService = new AsyncLazy<IDatabaseConnectionService>(() => CreateDatabaseConnectionService());
         }
 
         private Task<IDatabaseConfiguration> CreateDatabaseConfiguration()
         {
-            return _databaseConfigProvider.SetupDatabaseMainPath();
+            return _databasePathService.SetupDatabaseMainPath();
         }
 
         private async Task<IDatabaseConnectionService> CreateDatabaseConnectionService()
         {
-            var config = await _databasePathSetup;
+            var config = await _databaseConfiguration;
 
             return new DatabaseConnectionService(config);
         }
@@ -79,13 +79,13 @@ namespace Prinonor.EntityModel.Synchronization.Services.Database
             {
                 if (_mainConnection != null) return _mainConnection;
 
-                var databaseProvider = await _databaseSetup;
-                var connection = databaseProvider.MainConnection;
+                var connectionService = await _databaseConnectionService;
+                var connection = connectionService.MainConnection;
                 if (connection == null)
                 {
-                    connection = databaseProvider.SetupConnection();
+                    connection = connectionService.SetupConnection();
                     await connection.SetPragmas(DBPragmas.Pragmas).AnyContext();
-                    await databaseProvider.ApplySchema(_appSchemaManager.MainManager).AnyContext();
+                    await connectionService.ApplySchema(_appSchemaManager.MainManager).AnyContext();
                 }
 
                 var entityManager = CreateMainEntityManager(connection);
@@ -109,10 +109,10 @@ namespace Prinonor.EntityModel.Synchronization.Services.Database
         {
             var userIdString = userId.ToString();
 
-            var databaseConfigurationService = await _databasePathSetup;
+            var databaseConfiguration = await _databaseConfiguration;
 
-            var databaseName = databaseConfigurationService.DatabaseFilename(userIdString);
-            var connectionPath = Path.Combine(databaseConfigurationService.DatabaseBasePath, databaseName);
+            var databaseName = databaseConfiguration.DatabaseFilename(userIdString);
+            var connectionPath = Path.Combine(databaseConfiguration.DatabaseBasePath, databaseName);
             var connectionString = new SQLiteConnectionString(connectionPath, true, "", null);
 
             var sqliteConnection = new SQLiteConnectionWithLock(connectionString);

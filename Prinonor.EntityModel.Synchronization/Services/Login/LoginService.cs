@@ -55,8 +55,7 @@ namespace Prinonor.EntityModel.Synchronization.Services.Login
         public virtual async Task<T> Login<T>(string email, string password, string deviceName, Dictionary<string, object> additionalValues)
         {
             var loginId = new { username = email, password = password, devicename = deviceName };
-            var response = await _client.PostParsed<T>(_config.LoginUrl, loginId);
-            return response;
+            return await _client.PostParsed<T>(_config.LoginUrl, loginId);
         }
 
         protected abstract void PublishLogoutEvent();

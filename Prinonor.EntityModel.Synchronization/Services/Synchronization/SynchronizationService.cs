@@ -212,9 +212,8 @@ namespace Prinonor.EntityModel.Synchronization.Services.Synchronization
 
                     i++;
                 }
-                else if (exception is ApiException)
+                else if (exception is ApiException apiException)
                 {
-                    var apiException = (ApiException)exception;
                     Logger.Error($"ApiException:{apiException}");
                     Logger.Error($"{apiException.Message}");
                     Logger.Error($"{apiException.CompleteMessage()}");
@@ -264,11 +263,10 @@ namespace Prinonor.EntityModel.Synchronization.Services.Synchronization
             SQLiteAsyncConnectionExt connection,
             Type repairSyncType)
         {
-            var stepBuilders = GetEntitiesToSync(settings.EntitiesToSync)
+            return GetEntitiesToSync(settings.EntitiesToSync)
                 .Select(e => _appEntityDefinition.Get(e).GetSyncStepBuilder(connection, repairSyncType,
                     settings.RepairAll))
                 .ToList();
-            return stepBuilders;
         }
 
         private IEnumerable<Type> GetEntitiesToSync(List<Type> entitiesToSync)

@@ -25,8 +25,7 @@ namespace Prinonor.EntityModel.Synchronization.Services.User
         {
             if (_currentActiveUser == null)
             {
-                var activeUser = await TryInitActiveUser().AnyContext();
-                _currentActiveUser = activeUser;
+                _currentActiveUser = await TryInitActiveUser().AnyContext();
             }
 
             return _currentActiveUser;
@@ -229,9 +228,7 @@ namespace Prinonor.EntityModel.Synchronization.Services.User
                 var userConn = await _databaseService.UserConnection(activeUserData.User.UserId)
                     .AnyContext();
                 
-                var user = await userConn.Connection.Table<User>().FirstOrDefaultAsync().AnyContext();
-
-                return user;
+                return await userConn.Connection.Table<User>().FirstOrDefaultAsync().AnyContext();
             }
 
             return null;

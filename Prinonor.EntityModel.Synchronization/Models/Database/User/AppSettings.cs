@@ -25,7 +25,7 @@ namespace Prinonor.EntityModel.Synchronization.Models.Database.User
         }
     }
 
-    public static class AppSettingsExtenstions
+    public static class AppSettingsExtensions
     {
         public static System.Type GetSettingsType(this AppSettings appSettings)
         {
