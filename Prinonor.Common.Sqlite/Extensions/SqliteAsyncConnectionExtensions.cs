@@ -75,7 +75,7 @@ namespace Prinonor.Common.Sqlite.Extensions
 
         public static string GetTableName(this Type type)
         {
-            var tableAttribute = type.FindAtrribute<TableAttribute>();
+            var tableAttribute = type.FindAttribute<TableAttribute>();
             if (!string.IsNullOrWhiteSpace(tableAttribute?.Name))
             {
                 return tableAttribute.Name;

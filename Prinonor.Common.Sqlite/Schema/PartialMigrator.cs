@@ -103,7 +103,7 @@ namespace Prinonor.Common.Sqlite.Schema
         {
             cancellationToken.ThrowIfCancellationRequested();
 
-            var to = migratorType.FindAtrribute<MigrationAttribute>().TargetVersion;
+            var to = migratorType.FindAttribute<MigrationAttribute>().TargetVersion;
             var migrator = CreateMigrator(migratorType);
 
             try
@@ -124,13 +124,12 @@ namespace Prinonor.Common.Sqlite.Schema
         {
             var from = (uint)fromVersion;
             var migratorInterface = typeof(ISchemaMigrator).GetTypeInfo();
-            var result = _discoveryAssemblies
+            return _discoveryAssemblies
                 .GetTypesWith<MigrationAttribute>(true, type =>
                     migratorInterface.IsAssignableFrom(type) &&
                     IsInRange(type.GetCustomAttribute<MigrationAttribute>().TargetVersion, from, toVersion) &&
                     (_namespaceFilter == null || type.Namespace == _namespaceFilter))
-                .OrderBy(type => type.FindAtrribute<MigrationAttribute>().TargetVersion).ToList();
-            return result;
+                .OrderBy(type => type.FindAttribute<MigrationAttribute>().TargetVersion).ToList();
         }
 
         private static bool IsInRange(uint current, uint lower, uint upper)

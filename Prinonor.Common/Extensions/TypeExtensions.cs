@@ -8,7 +8,7 @@ namespace Prinonor.Common.Extensions
         /// <summary>
         /// Das Attribut des Typs (geerbt eingeschlossen), oder null, wenn er keins trägt.
         /// </summary>
-        public static TAttribute FindAtrribute<TAttribute>(this Type type) where TAttribute : Attribute
+        public static TAttribute FindAttribute<TAttribute>(this Type type) where TAttribute : Attribute
         {
             return type.GetTypeInfo().GetCustomAttribute<TAttribute>();
         }
