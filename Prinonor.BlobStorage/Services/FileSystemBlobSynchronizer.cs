@@ -116,13 +116,13 @@ namespace Prinonor.BlobStorage.Services
                     string localFile = blob.Id.ToString();
                     bool blobExistsLocally = alreadyExistingBlobsOnFileSystem.Remove(localFile);
                     // If existing blob is can be loaded from file-system, then compare checksum
-                    var eql = false;
+                    var isLocalFileHashEqualRemoteBlob = false;
                     if (blobExistsLocally)
                     {
-                        eql = await IsLocalFileHashEqualRemoteBlob(blob, localFile).AnyContext();
+                        isLocalFileHashEqualRemoteBlob = await IsLocalFileHashEqualRemoteBlob(blob, localFile).AnyContext();
                     }
 
-                    if (!blobExistsLocally || !eql)
+                    if (!blobExistsLocally || !isLocalFileHashEqualRemoteBlob)
                     {
                         blobsToDownload.Add(blob);
                     }

@@ -35,7 +35,6 @@ namespace Prinonor.BlobStorage.Services
         /// <inheritdoc />
         public async Task StoreFromSource(IBlob<TKey> blob, IBlobSource<TKey> blobSource, CancellationToken ct = default)
         {
-            _remote.ToString();
             using Stream blobStream = await blobSource.LoadAsStream(blob);
             await StoreFromStream(blob, blobStream, ct);
         }
