@@ -7,6 +7,7 @@ using TalroVia.Core.Pages.Tiles.Gallery;
 using TalroVia.Core.Pages.Tiles.Products;
 using TalroVia.Core.Pages.Tiles.References;
 using TalroVia.Core.Shared.Config;
+using TalroVia.Core.Shared.Constants;
 using TalroVia.Core.Shared.Contracts;
 using TalroVia.Core.Shared.Database;
 using TalroVia.Core.Shared.Device;
@@ -202,7 +203,7 @@ public partial class App : Microsoft.UI.Xaml.Application, IXamlMetadataProvider
 		{
 			options.Dsn = "https://00000000000000000000000000000000@sentry.example/1";
 			options.TracesSampleRate = 0.3;
-			options.Environment = "Dev";
+			options.Environment = SentryConst.Environment;
 		});
 
 		Current.UnhandledException += ExceptionHandler;
