@@ -62,6 +62,7 @@ public class SyncViewModel : ReactiveObject, INavigationAware
             .Where(x => x == SyncState.FinishedWithSuccess ||
                         x == SyncState.NoNetWorkConnection ||
                         x == SyncState.FinishedWithErrors)
+            .Take(1)
             .Subscribe(async x =>
             {
                 await InitLocalisation(languageInitialisationService);

@@ -184,7 +184,8 @@ namespace TalroVia.Tests.App
         private readonly List<(string Key, object Context)> _stack = new List<(string, object)>();
 
         public List<string> PageKeys { get; } = new List<string>();
-        public bool NavigatedToMainPage { get; private set; }
+        public int MainPageOpened { get; private set; }
+        public bool NavigatedToMainPage => MainPageOpened > 0;
         public object CurrentContext => _stack.Count == 0 ? null : _stack[^1].Context;
 
         public bool NavigateTo(string pageKey, object parameter, bool clearNavigation = false)
@@ -225,7 +226,7 @@ namespace TalroVia.Tests.App
 
         public void NavigateToMainPage()
         {
-            NavigatedToMainPage = true;
+            MainPageOpened++;
         }
     }
 

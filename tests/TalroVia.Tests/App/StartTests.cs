@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reactive.Concurrency;
+using System.Reactive.Disposables;
+using System.Reflection;
 using System.Threading.Tasks;
 using Prinonor.EntityModel.Synchronization.Implementations.TaskFunction;
 using Prinonor.EntityModel.Synchronization.Services.BlobServices;
@@ -9,6 +12,8 @@ using Prinonor.EntityModel.Synchronization.Services.Entity;
 using Prinonor.EntityModel.Synchronization.Services.Synchronization;
 using Prinonor.EntityModel.Synchronization.Services.User;
 using Prinonor.MediaViewer.Core.Services.BlobLoader;
+using ReactiveUI;
+using Splat;
 using TalroVia.Core.Pages;
 using TalroVia.Core.Pages.AppStore;
 using TalroVia.Core.Shared.Enums;
@@ -61,6 +66,73 @@ namespace TalroVia.Tests.App
             using var stream = await loader.GetStreamForBlob(await loader.GetBlob(datasheet.Id));
             using var reader = new StreamReader(stream);
             Assert.StartsWith("%PDF", await reader.ReadToEndAsync());
+        }
+
+        [Fact]
+        public async Task ProgressHandledAfterTheSyncFinishedOpensTheMainPageOnce()
+        {
+            var uiThread = new BusyUiThread();
+            _ = RxApp.MainThreadScheduler; // RxApp set up as in the test runner before the busy UI thread stands in
+            ModeDetector.OverrideModeDetector(uiThread);
+            RxApp.MainThreadScheduler = uiThread;
+            try
+            {
+                using var server = new ContentServer(SampleContent.Folder);
+                var (host, sync, _) = await Start(server);
+                await SampleContent.WaitUntil(() => uiThread.HasWork);
+                var info = (SynchronizationInfo) typeof(SyncViewModel).GetField("_syncInfo", BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(sync);
+                await info!.SynchronizationTask;
+
+                await SampleContent.WaitUntil(() => uiThread.Run() && host.Navigation.NavigatedToMainPage);
+                await Task.Delay(500);
+                Assert.Equal(1, host.Navigation.MainPageOpened);
+            }
+            finally
+            {
+                RxApp.MainThreadScheduler = CurrentThreadScheduler.Instance;
+                ModeDetector.OverrideModeDetector(new DefaultModeDetector());
+            }
+        }
+
+        /// <summary>
+        /// A UI thread busy until the test lets it run: it handles what was scheduled on it only then. As in the app,
+        /// it is RxApp's one main-thread scheduler for all threads (not the test runner's one per thread).
+        /// </summary>
+        private sealed class BusyUiThread : LocalScheduler, IModeDetector
+        {
+            private readonly List<Action> _queue = new List<Action>();
+
+            public bool HasWork
+            {
+                get { lock (_queue) return _queue.Count > 0; }
+            }
+
+            public override IDisposable Schedule<TState>(TState state, TimeSpan dueTime, Func<IScheduler, TState, IDisposable> action)
+            {
+                lock (_queue) _queue.Add(() => action(this, state));
+                return Disposable.Empty;
+            }
+
+            public bool Run()
+            {
+                for (Action[] work; (work = Take()).Length > 0;)
+                {
+                    foreach (var action in work) action();
+                }
+                return true;
+            }
+
+            private Action[] Take()
+            {
+                lock (_queue)
+                {
+                    var work = _queue.ToArray();
+                    _queue.Clear();
+                    return work;
+                }
+            }
+
+            public bool? InUnitTestRunner() => false;
         }
 
         [Fact]
