@@ -83,7 +83,11 @@ namespace TalroVia.Tests.App
                 var info = (SynchronizationInfo) typeof(SyncViewModel).GetField("_syncInfo", BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(sync);
                 await info!.SynchronizationTask;
 
-                await SampleContent.WaitUntil(() => uiThread.Run() && host.Navigation.NavigatedToMainPage);
+                await SampleContent.WaitUntil(() =>
+                {
+                    uiThread.Run();
+                    return host.Navigation.NavigatedToMainPage;
+                });
                 await Task.Delay(500);
                 Assert.Equal(1, host.Navigation.MainPageOpened);
             }
@@ -113,13 +117,12 @@ namespace TalroVia.Tests.App
                 return Disposable.Empty;
             }
 
-            public bool Run()
+            public void Run()
             {
                 for (Action[] work; (work = Take()).Length > 0;)
                 {
                     foreach (var action in work) action();
                 }
-                return true;
             }
 
             private Action[] Take()
